@@ -1,0 +1,122 @@
+using UnityEngine;
+
+public class VectorEffect
+{
+	private string mName;
+
+	private Vector4 mInit;
+
+	private Vector4 mSrc;
+
+	private Vector4 mDst;
+
+	private float mPercent;
+
+	private bool mChanging;
+
+	private float mTimeStart;
+
+	private float mDuration;
+
+	private float mRestoreInitDuration;
+
+	public VectorEffect(string name, Vector4 src)
+	{
+		mName = name;
+		mInit = src;
+		Init();
+	}
+
+	public void Init()
+	{
+		mSrc = mInit;
+		mDst = mSrc;
+		mPercent = 0f;
+		mChanging = false;
+		mTimeStart = 0f;
+		mDuration = 0f;
+		mRestoreInitDuration = 0f;
+		Set(mSrc);
+	}
+
+	public void Set(Vector4 v)
+	{
+		Shader.SetGlobalVector(mName, v);
+	}
+
+	public Vector4 GetCurrent()
+	{
+		if (mChanging)
+		{
+			return Vector4.Lerp(mSrc, mDst, mPercent);
+		}
+		return mSrc;
+	}
+
+	public void Start(Vector4 dst, float duration)
+	{
+		if (mChanging && dst == mDst)
+		{
+			return;
+		}
+		Stop();
+		mDst = dst;
+		mPercent = 0f;
+		mTimeStart = 0f;
+		mChanging = true;
+		mDuration = duration;
+	}
+
+	public void Stop()
+	{
+		if (!mChanging)
+		{
+			return;
+		}
+		mChanging = false;
+		mRestoreInitDuration = 0f;
+		if (mPercent < 1f)
+		{
+			mSrc = Vector4.Lerp(mSrc, mDst, mPercent);
+		}
+	}
+
+	public bool IsChanging()
+	{
+		return mChanging;
+	}
+
+	public void Update(float dt)
+	{
+		if (mChanging)
+		{
+			mTimeStart += dt;
+			mPercent = Mathf.Clamp(mTimeStart / mDuration, 0f, 1f);
+			Set(Vector4.Lerp(mSrc, mDst, mPercent));
+			if (mPercent >= 1f)
+			{
+				mChanging = false;
+				mSrc = mDst;
+				if (mRestoreInitDuration > 0f)
+				{
+					Restore(mRestoreInitDuration);
+				}
+			}
+		}
+	}
+
+	public void Restore(float duration)
+	{
+		Stop();
+		Start(mInit, duration);
+		mRestoreInitDuration = 0f;
+	}
+
+	public void Sparkle(Vector4 dst, float uptime, float downtime)
+	{
+		Stop();
+		mSrc = mInit;
+		Start(dst, uptime);
+		mRestoreInitDuration = downtime;
+	}
+}

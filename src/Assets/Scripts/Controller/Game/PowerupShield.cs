@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class PowerupShield : Powerup
+{
+    public GameObject mMachine;
+
+    public override void _Trigger()
+    {
+        mPlayer.AddEquipment( mMachine );
+        mPlayer.AddScore( 50 );
+        TaskManager.Instance.FireEvent(CommonType.TaskSubType.Collect, 3003, (float)1);
+    }
+
+    public override bool CanUse()
+    {
+        return true;
+    }
+    public override GameObject GetEquip()
+    {
+        return mMachine;
+    }
+}

@@ -1,0 +1,25 @@
+public class Action20004 : BaseAction
+{
+    private ActionResult actionResult;
+
+    public Action20004()
+		: base(20004)
+	{
+	}
+
+    protected override void SendParameter(NetWriter writer, ActionParam actionParam)
+    {
+        writer.writeString("FriendId", actionParam.Get<string>("FriendId"));
+    }
+
+	protected override void DecodePackage(NetReader reader)
+	{
+        actionResult = new ActionResult();
+        actionResult["result"] = reader.getInt();
+	}
+
+    public override ActionResult GetResponseData()
+    {
+        return actionResult;
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class Action20006 : BaseAction {
+    private ActionResult actionResult;
+    public Action20006()
+		: base(20006)
+	{
+	}
+
+    protected override void SendParameter(NetWriter writer, ActionParam actionParam)
+    {
+        writer.writeString("FriendId", actionParam.Get<string>("FriendId"));
+    }
+    
+	protected override void DecodePackage(NetReader reader)
+	{
+        actionResult = new ActionResult();
+        int result = reader.getInt();
+        actionResult["result"] = result;  
+	}
+
+    public override ActionResult GetResponseData()
+    {
+        return actionResult;
+    }
+}

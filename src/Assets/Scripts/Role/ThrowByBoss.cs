@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ThrowByBoss : MonoBehaviour 
+{
+    public int mTargetPos;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LandBossEnd : LandObjScript {
+	public override void _Trigger()
+	{        
+        mPlayer.EndBattle();
+	}
+}

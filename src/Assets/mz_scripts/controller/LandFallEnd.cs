@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LandFallEnd : LandObjScript {
+	public override void _Trigger()
+	{
+		Debug.Log("endend");
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ControlFlyTime : MonoBehaviour {
+	
+	public float flyTime;
+	
+	// Use this for initialization
+	void Start () {
+	
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FallCube : MonoBehaviour
+{
+	public float mLength = 0;
+}
