@@ -12,21 +12,22 @@ public class NetworkManager : MonoBehaviour
     public delegate void OnCampaignInfo(bool result, CampaignInfo info);
 
 
-    private const string URL_BASE    = "http://203.0.113.10/arale/";  // 排行榜的服务器地址
-    private const string URL_SOCKET = "203.0.113.10:9001";       // socket的地址
-    public  const string URL_CAMPAIGNINFO = URL_BASE + "campaign_info.php";
-    public const string URL_LEADERBOARD = URL_BASE + "leaderboard.php";
-    public const string URL_SCORE       = URL_BASE + "score.php";
-    public const string URL_QIANDAO     = URL_BASE + "qiandao.php";
-    public const string URL_VIPQIANDAO  = URL_BASE + "vipqiandao.php";
-    public const string URL_CDKEY       = URL_BASE + "promote_code.php";
-    public const string URL_REGISTER    = URL_BASE + "register.php";
-    public const string URL_USERINFO    = URL_BASE + "user_info.php";
-    public const string URL_UPDATEUSERINFO = URL_BASE + "update_vip_info.php";
-    public const string URL_GIFT        = URL_BASE + "gift.php";
-    public const string URL_CAMPAIGNGIFT = URL_BASE + "campaigngift.php";
-    public const string URL_UPDATE_INFO  = URL_BASE + "update.php";
-    public const string URL_UPDATE_PATH = URL_BASE + "update/";
+    private static readonly string[] NETWORK_SETTING = new WWW(Application.streamingAssetsPath + "/android/network.txt").text.Split('\n');  // 服务器地址设置 (network.txt)
+    private static readonly string URL_BASE    = GetSetting("URL_BASE");  // 排行榜的服务器地址
+    private static readonly string URL_SOCKET = GetSetting("URL_SOCKET");       // socket的地址
+    public  static readonly string URL_CAMPAIGNINFO = URL_BASE + "campaign_info.php";
+    public static readonly string URL_LEADERBOARD = URL_BASE + "leaderboard.php";
+    public static readonly string URL_SCORE       = URL_BASE + "score.php";
+    public static readonly string URL_QIANDAO     = URL_BASE + "qiandao.php";
+    public static readonly string URL_VIPQIANDAO  = URL_BASE + "vipqiandao.php";
+    public static readonly string URL_CDKEY       = URL_BASE + "promote_code.php";
+    public static readonly string URL_REGISTER    = URL_BASE + "register.php";
+    public static readonly string URL_USERINFO    = URL_BASE + "user_info.php";
+    public static readonly string URL_UPDATEUSERINFO = URL_BASE + "update_vip_info.php";
+    public static readonly string URL_GIFT        = URL_BASE + "gift.php";
+    public static readonly string URL_CAMPAIGNGIFT = URL_BASE + "campaigngift.php";
+    public static readonly string URL_UPDATE_INFO  = URL_BASE + "update.php";
+    public static readonly string URL_UPDATE_PATH = URL_BASE + "update/";
 
     private OnLogin mLoginCallback = null;
     private float mLastRegistTime = 0;
@@ -60,6 +61,19 @@ public class NetworkManager : MonoBehaviour
             }
             return mInstance;
         }
+    }
+
+    // network.txt 中 "key=value" 一行的值
+    private static string GetSetting(string key)
+    {
+        foreach (string line in NETWORK_SETTING)
+        {
+            if (line.StartsWith(key + "="))
+            {
+                return line.Substring(key.Length + 1).Trim();
+            }
+        }
+        return string.Empty;
     }
 
     public string GetUrlBase()

@@ -220,7 +220,7 @@ public class ShopVip : MonoBehaviour
 		switch(result)
 		{
 		case 0:
-			FriendManager.Instance.AskForMails();
+			FriendManager.Instance.AskForMails(UIManager.Instance.mMainMenuScript.UpdateSystemMails);
 			return;
 		case 1:
 			UIManager.Instance.mOpenFailSceneScript.ShowFailInfo(CommonType.TitleType.SYS_INFO,
