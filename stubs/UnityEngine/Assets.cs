@@ -1,0 +1,121 @@
+// Stands in for UnityEngine.Resources, AssetBundle (read from the stand-in's bundle format, see Serializer.cs),
+// AsyncOperation and its requests, and TextAsset. Everything loads at once; requests are done when made.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+		public int priority { get; set; }
+		public bool allowSceneActivation { get; set; } = true;
+	}
+	public sealed class AssetBundleCreateRequest : AsyncOperation
+	{
+		internal AssetBundle m_Bundle;
+		public AssetBundle assetBundle { get { return m_Bundle; } }
+	}
+	public sealed class AssetBundleRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		public Object asset { get { return m_Asset; } }
+	}
+	public sealed class ResourceRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		public Object asset { get { return m_Asset; } }
+	}
+
+	public sealed class AssetBundle : Object
+	{
+		readonly List<Object> m_Objects = new List<Object>();
+		Object m_Main;
+		bool m_Unloaded;
+		internal AssetBundle() { }
+
+		internal static AssetBundle Read(byte[] binary)
+		{
+			AssetBundle b = new AssetBundle();
+			b.m_Main = Serializer.ReadBundle(binary, b.m_Objects);
+			return b;
+		}
+		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
+		{
+			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
+			try { r.m_Bundle = Read(binary); }
+			catch (Exception e) { Debug.LogError("AssetBundle.CreateFromMemory: " + e.Message); }
+			return r;
+		}
+		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? Read(File.ReadAllBytes(path)) : null; }
+
+		public Object mainAsset { get { return m_Unloaded ? null : m_Main; } }
+		public bool Contains(string name) { return Load(name) != null; }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+		// the top-level object with that name whose type fits (a component asked of a prefab: the root's component)
+		public Object Load(string name, Type type)
+		{
+			if (m_Unloaded) return null;
+			return Find(m_Objects, name, type, StringComparison.Ordinal);
+		}
+		internal static Object Find(List<Object> objects, string name, Type type, StringComparison cmp)
+		{
+			foreach (Object o in objects)
+			{
+				if (o.m_Destroyed || !string.Equals(o.name, name, cmp)) continue;
+				if (type.IsInstanceOfType(o)) return o;
+				if (o is GameObject go && typeof(Component).IsAssignableFrom(type))
+				{
+					Component c = go.GetComponent(type);
+					if (c != null) return c;
+				}
+			}
+			return null;
+		}
+		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_Asset = Load(name, type) }; }
+		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
+		public Object[] LoadAll(Type type) { return m_Unloaded ? new Object[0] : m_Objects.FindAll(o => type.IsInstanceOfType(o)).ToArray(); }
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			m_Unloaded = true;
+			if (unloadAllLoadedObjects) foreach (Object o in m_Objects) Engine.DestroyNow(o);
+		}
+	}
+
+	// Resources: the bundle Application.dataPath + "/resources" made by the editor step, objects named by their path
+	public static class Resources
+	{
+		static List<Object> s_Objects;
+		internal static void Reset() { s_Objects = null; }
+		static List<Object> Objects
+		{
+			get
+			{
+				if (s_Objects != null) return s_Objects;
+				s_Objects = new List<Object>();
+				string f = Path.Combine(Engine.s_DataPath ?? "", "resources");
+				if (File.Exists(f)) Serializer.ReadBundle(File.ReadAllBytes(f), s_Objects);
+				return s_Objects;
+			}
+		}
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type systemTypeInstance) { return AssetBundle.Find(Objects, path, systemTypeInstance, StringComparison.OrdinalIgnoreCase); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { m_Asset = Load(path) }; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+		public static void UnloadAsset(Object assetToUnload) { }
+	}
+
+	public class TextAsset : Object
+	{
+		[SerializeField] byte[] m_Bytes = new byte[0];
+		internal TextAsset() { }
+		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
+		public override string ToString() { return text; }
+	}
+}

@@ -1,0 +1,66 @@
+// Stands in for UnityEngine.PlayerPrefs: kept in "playerprefs.json" in the parent folder of Application.persistentDataPath,
+// written at each change and on Save (kept in memory only while no persistent path is set).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, string> s_Prefs;   // value with a type prefix: "s:", "i:", "f:"
+
+		internal static void Reset() { s_Prefs = null; }
+		static string FilePath
+		{
+			get
+			{
+				string p = Engine.s_PersistentDataPath;
+				if (string.IsNullOrEmpty(p)) return null;
+				string dir = Path.GetDirectoryName(Path.GetFullPath(p).TrimEnd('/', '\\'));
+				return Path.Combine(dir ?? p, "playerprefs.json");
+			}
+		}
+		static Dictionary<string, string> Prefs
+		{
+			get
+			{
+				if (s_Prefs != null) return s_Prefs;
+				string f = FilePath;
+				s_Prefs = f != null && File.Exists(f)
+					? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(f))
+					: new Dictionary<string, string>();
+				return s_Prefs;
+			}
+		}
+
+		public static void Save()
+		{
+			string f = FilePath;
+			if (f == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(f));
+			File.WriteAllText(f, JsonSerializer.Serialize(Prefs));
+		}
+		static void Set(string key, string value) { Prefs[key] = value; Save(); }
+		static string Get(string key, char type)
+		{
+			string v;
+			return Prefs.TryGetValue(key, out v) && v.Length >= 2 && v[0] == type ? v.Substring(2) : null;
+		}
+
+		public static void SetString(string key, string value) { Set(key, "s:" + value); }
+		public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
+		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture)); }
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
+		public static float GetFloat(string key) { return GetFloat(key, 0f); }
+		public static float GetFloat(string key, float defaultValue) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
+		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
+		public static void DeleteAll() { Prefs.Clear(); Save(); }
+	}
+}

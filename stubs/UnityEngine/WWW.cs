@@ -1,0 +1,93 @@
+// Stands in for UnityEngine.WWW: the request is made at construction (synchronously, so runs repeat): http:// (real HTTP,
+// the game only calls loopback), file:// URLs and bare absolute paths (read as files).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IDisposable
+	{
+		static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		byte[] m_Bytes = new byte[0];
+		readonly Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
+
+		public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
+		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
+		public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, ToDict(headers)) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			try
+			{
+				if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+					Http(url, postData, headers);
+				else
+				{
+					string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
+					if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
+					else error = "Couldn't open file " + path;
+				}
+			}
+			catch (Exception e)
+			{
+				Exception inner = e;
+				while (inner.InnerException != null) inner = inner.InnerException;
+				error = inner.Message;
+			}
+		}
+		static Dictionary<string, string> ToDict(Hashtable h)
+		{
+			if (h == null) return null;
+			Dictionary<string, string> d = new Dictionary<string, string>();
+			foreach (DictionaryEntry e in h) d[e.Key.ToString()] = e.Value == null ? "" : e.Value.ToString();
+			return d;
+		}
+
+		void Http(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			using (HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url))
+			{
+				if (postData != null)
+				{
+					req.Content = new ByteArrayContent(postData);
+					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+				}
+				if (headers != null)
+					foreach (KeyValuePair<string, string> h in headers)
+					{
+						if (req.Content != null && h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+						{
+							req.Content.Headers.Remove(h.Key);
+							req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+						}
+						else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+				using (HttpResponseMessage res = s_Http.Send(req))
+				{
+					m_Bytes = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+					foreach (var h in res.Headers) m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
+					foreach (var h in res.Content.Headers) m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
+					if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
+				}
+			}
+		}
+
+		public string url { get; private set; }
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+		public string error { get; private set; }
+		public byte[] bytes { get { return m_Bytes; } }
+		public int size { get { return m_Bytes.Length; } }
+		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+		public Texture2D texture { get { return new Texture2D(2, 2) { name = url }; } }
+		public AssetBundle assetBundle { get { return error == null ? AssetBundle.Read(m_Bytes) : null; } }
+		public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
+		public void Dispose() { }
+		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
+	}
+}
