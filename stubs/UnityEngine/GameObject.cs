@@ -68,6 +68,7 @@ namespace UnityEngine
 			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) { Debug.LogError("AddComponent: not a component type " + type); return null; }
 			if (type == typeof(Transform)) return transform;
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Serializer.FillDefaults(c);
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			if (m_InScene) Engine.ComponentAdded(c);

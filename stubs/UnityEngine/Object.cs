@@ -67,6 +67,7 @@ namespace UnityEngine
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
 			so.name = "";
+			Serializer.FillDefaults(so);
 			Messages.Call(so, "Awake");
 			Messages.Call(so, "OnEnable");
 			return so;

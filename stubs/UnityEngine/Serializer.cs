@@ -55,7 +55,13 @@ namespace UnityEngine
 		}
 		static bool IsClassByValue(Type t) { return !t.IsValueType && !t.IsArray && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !IsList(t); }
 		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
-		static object New(Type t) { return Activator.CreateInstance(t, true); }
+		// as Unity, a class without a parameterless constructor is made without running one
+		static object New(Type t)
+		{
+			if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return Activator.CreateInstance(t, true);
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+		}
 
 		// Unity gives every serialized collection and [Serializable] class field an instance (never null)
 		internal static void FillDefaults(object target) { FillDefaults(target, 0); }
