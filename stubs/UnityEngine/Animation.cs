@@ -49,6 +49,7 @@ namespace UnityEngine
 		[SerializeField] WrapMode m_WrapMode;
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		readonly List<string> m_Queue = new List<string>();
+		bool m_Init;
 		static readonly List<Animation> s_Active = new List<Animation>();
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
@@ -58,8 +59,9 @@ namespace UnityEngine
 
 		List<AnimationState> States()
 		{
-			if (m_States.Count == 0)
+			if (!m_Init)
 			{
+				m_Init = true;
 				if (m_Clip != null) m_States.Add(new AnimationState(this, m_Clip.name, m_Clip));
 				foreach (AnimationClip c in m_Clips) if (c != null && m_States.Find(s => s.name == c.name) == null) m_States.Add(new AnimationState(this, c.name, c));
 			}
@@ -75,7 +77,16 @@ namespace UnityEngine
 		public AnimationState this[string name] { get { return State(name); } }
 		public IEnumerator GetEnumerator() { return States().ToArray().GetEnumerator(); }
 		public int GetClipCount() { return States().Count; }
-		public void AddClip(AnimationClip clip, string newName) { m_States.Add(new AnimationState(this, newName, clip)); }
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null) return;
+			States();
+			clip.name = newName;
+			List<AnimationClip> l = new List<AnimationClip>(m_Clips) { clip };
+			m_Clips = l.ToArray();
+			m_States.RemoveAll(s => s.name == newName);
+			m_States.Add(new AnimationState(this, newName, clip));
+		}
 
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }

@@ -5,6 +5,10 @@ namespace UnityEngine
 	{
 		[SerializeField] float m_Length = 1f;
 		internal AudioClip() { }
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
+		{
+			return new AudioClip { name = name, m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+		}
 		public float length { get { return m_Length; } }
 	}
 

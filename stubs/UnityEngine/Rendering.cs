@@ -112,6 +112,7 @@ namespace UnityEngine
 	{
 		[SerializeField] Texture2D m_Texture;
 		internal Sprite() { }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { m_Texture = texture }; }
 		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Texture == null ? new Rect() : new Rect(0, 0, m_Texture.width, m_Texture.height); } }
 	}

@@ -32,7 +32,7 @@ namespace UnityEngine
 				l.AddRange(Fields(type.BaseType));
 			foreach (FieldInfo f in type.GetFields(Flags))
 			{
-				if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+				if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
 				if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 				if (!IsSerializable(f.FieldType, true)) continue;
 				l.Add(f);
