@@ -59,13 +59,9 @@ namespace UnityEngine
 		public Object Load(string name, Type type)
 		{
 			if (m_Unloaded) return null;
-			return Find(m_Objects, name, type, StringComparison.Ordinal);
-		}
-		internal static Object Find(List<Object> objects, string name, Type type, StringComparison cmp)
-		{
-			foreach (Object o in objects)
+			foreach (Object o in m_Objects)
 			{
-				if (o.m_Destroyed || !string.Equals(o.name, name, cmp)) continue;
+				if (o.m_Destroyed || o.name != name) continue;
 				if (type.IsInstanceOfType(o)) return o;
 				if (o is GameObject go && typeof(Component).IsAssignableFrom(type))
 				{
@@ -86,23 +82,43 @@ namespace UnityEngine
 	}
 
 	// Resources: the bundle Application.dataPath + "/resources" made by the editor step, objects named by their path
+	// (found without regard to case); once loaded an object is named by the path's last part, as in Unity
 	public static class Resources
 	{
-		static List<Object> s_Objects;
+		static Dictionary<string, List<Object>> s_Objects;
 		internal static void Reset() { s_Objects = null; }
-		static List<Object> Objects
+		static Dictionary<string, List<Object>> Objects
 		{
 			get
 			{
 				if (s_Objects != null) return s_Objects;
-				s_Objects = new List<Object>();
+				s_Objects = new Dictionary<string, List<Object>>(StringComparer.OrdinalIgnoreCase);
 				string f = Path.Combine(Engine.s_DataPath ?? "", "resources");
-				if (File.Exists(f)) Serializer.ReadBundle(File.ReadAllBytes(f), s_Objects);
+				List<Object> all = new List<Object>();
+				if (File.Exists(f)) Serializer.ReadBundle(File.ReadAllBytes(f), all);
+				foreach (Object o in all)
+				{
+					List<Object> l;
+					if (!s_Objects.TryGetValue(o.name, out l)) s_Objects[o.name] = l = new List<Object>();
+					l.Add(o);
+					o.name = o.name.Substring(o.name.LastIndexOf('/') + 1);
+				}
 				return s_Objects;
 			}
 		}
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static Object Load(string path, Type systemTypeInstance) { return AssetBundle.Find(Objects, path, systemTypeInstance, StringComparison.OrdinalIgnoreCase); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			List<Object> l;
+			if (path == null || !Objects.TryGetValue(path, out l)) return null;
+			foreach (Object o in l)
+			{
+				if (o.m_Destroyed) continue;
+				if (systemTypeInstance.IsInstanceOfType(o)) return o;
+				if (o is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
+			}
+			return null;
+		}
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { m_Asset = Load(path) }; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
