@@ -14,32 +14,30 @@ namespace UnityEngine
 		[SerializeField] bool m_Orthographic;
 		[SerializeField] Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 		float m_Aspect = -1f;
+		static readonly List<Camera> s_All = new List<Camera>();
+		Camera() { s_All.Add(this); }
+
+		// the enabled cameras of active scene objects, in the order they were made
+		static List<Camera> Live()
+		{
+			s_All.RemoveAll(c => c.m_Destroyed);
+			return s_All.FindAll(c => c.m_Enabled && c.m_GameObject != null && c.m_GameObject.m_InScene && c.m_GameObject.activeInHierarchy);
+		}
 
 		// the enabled camera tagged "MainCamera" on an active object, else the first enabled camera
 		public static Camera main
 		{
 			get
 			{
-				Camera first = null;
-				foreach (Object o in Engine.SceneObjectsOfType(typeof(Camera), false))
-				{
-					Camera c = (Camera)o;
-					if (!c.m_Enabled) continue;
-					if (c.m_GameObject.CompareTag("MainCamera")) return c;
-					if (first == null) first = c;
-				}
-				return first;
+				List<Camera> live = Live();
+				foreach (Camera c in live) if (c.m_GameObject.CompareTag("MainCamera")) return c;
+				return live.Count > 0 ? live[0] : null;
 			}
 		}
 		public static Camera current { get { return main; } }
 		public static Camera[] allCameras
 		{
-			get
-			{
-				List<Camera> l = new List<Camera>();
-				foreach (Object o in Engine.SceneObjectsOfType(typeof(Camera), false)) if (((Camera)o).m_Enabled) l.Add((Camera)o);
-				return l.ToArray();
-			}
+			get { return Live().ToArray(); }
 		}
 
 		public float depth { get { return m_Depth; } set { m_Depth = value; } }
