@@ -184,6 +184,7 @@ namespace UnityEngine
 		}
 		static void Activate(GameObject go)
 		{
+			if (go.m_Destroyed || !go.activeInHierarchy) return;
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
