@@ -14,7 +14,7 @@ namespace GameServer
 		public const int MaxFriends = 50;
 		public const int VipDiamonds = 30;      // MailScene adds 30 diamonds for a VIP mail
 		public const int VipDays = 30;          // days of VIP diamonds each VIP purchase gives
-		public const int RewardCash = 0;        // CommonType.RewardType.Cash
+		public const int RewardCash = 2;        // CommonType.RewardType.Cash (Gold 1, Cash 2, Item 3, Exp 4)
 		const int PageSize = 50;
 
 		private Dictionary<int, Handler> mHandlers;

@@ -28,7 +28,7 @@ namespace GameServer
 		public readonly List<PhpUser> PhpUsers = new List<PhpUser>();
 
 		// Answers a post to rel ("register.php", ...); null: no such endpoint.
-		string Php(string rel, byte[] form, string contentType)
+		string Php(string rel, byte[] form)
 		{
 			Dictionary<string, string> f = new Dictionary<string, string>();
 			foreach (string pair in Encoding.UTF8.GetString(form).Split('&'))

@@ -274,7 +274,7 @@ namespace GameServer
 				string reply;
 				lock (Lock)
 				{
-					reply = Php(rel, form, ctx.Request.ContentType);
+					reply = Php(rel, form);
 					Log.Add("POST " + rel + (reply == null ? " 404" : ""));
 				}
 				if (reply == null)
