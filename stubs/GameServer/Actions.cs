@@ -370,7 +370,7 @@ namespace GameServer
 			return 0;
 		}
 
-		// 20004: once a day per friend; the friend finds it in the mail (20008) the same day
+		// 20004: result 0 given (the friend finds it in the mail, 20008, the same day), 1 not a friend, 2 already given today
 		int GiveEnergy(Request r, Body b)
 		{
 			Account me = r.Player;
@@ -390,7 +390,7 @@ namespace GameServer
 			return 0;
 		}
 
-		// 20005: takes today's energy gift of that friend
+		// 20005: result 0 took today's energy gift of that friend, 1 none waiting
 		int ReceiveEnergy(Request r, Body b)
 		{
 			Friend f = r.Player.Friends.Find(x => x.Who.PromoteId == r.Str("FriendId"));
@@ -404,7 +404,7 @@ namespace GameServer
 			return 0;
 		}
 
-		// 20006: ends the friendship on both sides
+		// 20006: ends the friendship on both sides; result 1 not a friend
 		int DeleteFriend(Request r, Body b)
 		{
 			Account me = r.Player;
@@ -418,7 +418,7 @@ namespace GameServer
 			return 0;
 		}
 
-		// 20007: drops the request
+		// 20007: drops the request; result 1 no such request
 		int RefuseFriend(Request r, Body b)
 		{
 			int n = r.Player.Requests.RemoveAll(x => x.From.PromoteId == r.Str("FriendId"));
