@@ -12,9 +12,9 @@ namespace GameServer
 		public string Id, Pwd, Name = string.Empty, SubId = string.Empty;
 		public int VipLevel, QianDays, DaysState, VipDays, VipDaysState;
 		public string BuyVipDate = string.Empty, GetDiamondTime = string.Empty, LastQianDate = string.Empty, LastVipQianDate = string.Empty;
-		public readonly List<PhpGift> Gifts = new List<PhpGift>();            // waiting for gift.php
-		public readonly HashSet<int> CampaignGifts = new HashSet<int>();      // campaigns whose gift was claimed
-		public readonly HashSet<string> RedeemedCodes = new HashSet<string>();
+		public List<PhpGift> Gifts = new List<PhpGift>();            // waiting for gift.php
+		public HashSet<int> CampaignGifts = new HashSet<int>();      // campaigns whose gift was claimed
+		public HashSet<string> RedeemedCodes = new HashSet<string>();
 	}
 
 	public class PhpGift

@@ -63,6 +63,7 @@ namespace GameServer
 
 		public void Start()
 		{
+			LoadRecords();
 			mRunning = true;
 			int colon = SocketAddress.LastIndexOf(':');
 			mTcp = new TcpListener(IPAddress.Parse(SocketAddress.Substring(0, colon)), int.Parse(SocketAddress.Substring(colon + 1)));
@@ -165,6 +166,7 @@ namespace GameServer
 					catch (FormatException e) { error = 400; r.ErrorInfo = e.Message; }
 				}
 				Log.Add(r.ActionId + " " + error);
+				SaveRecords();
 			}
 			Body head = new Body();
 			head.Int(error);
@@ -276,6 +278,7 @@ namespace GameServer
 				{
 					reply = Php(rel, form);
 					Log.Add("POST " + rel + (reply == null ? " 404" : ""));
+					SaveRecords();
 				}
 				if (reply == null)
 				{

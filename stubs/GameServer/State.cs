@@ -23,12 +23,12 @@ namespace GameServer
 		public int QianDays, VipQianDays, QianDaysSate, VipQianDaysSate;
 		public string LastQianDate = string.Empty, LastVipQianDate = string.Empty;
 
-		public readonly List<Friend> Friends = new List<Friend>();
-		public readonly List<FriendRequest> Requests = new List<FriendRequest>();   // received, not yet answered
-		public readonly List<Mail> Mails = new List<Mail>();
-		public readonly List<PayRecord> PayRecords = new List<PayRecord>();
-		public readonly Dictionary<int, int> CampaignScores = new Dictionary<int, int>();
-		public readonly HashSet<string> RedeemedCodes = new HashSet<string>();
+		public List<Friend> Friends = new List<Friend>();
+		public List<FriendRequest> Requests = new List<FriendRequest>();   // received, not yet answered
+		public List<Mail> Mails = new List<Mail>();
+		public List<PayRecord> PayRecords = new List<PayRecord>();
+		public Dictionary<int, int> CampaignScores = new Dictionary<int, int>();
+		public HashSet<string> RedeemedCodes = new HashSet<string>();
 
 		public bool HasGps;
 		public double Latitude, Longitude;
@@ -66,7 +66,7 @@ namespace GameServer
 		public long Id;
 		public int Type, State;
 		public string Text, Date;
-		public readonly List<Reward> Rewards = new List<Reward>();
+		public List<Reward> Rewards = new List<Reward>();
 	}
 
 	public class Campaign
@@ -82,7 +82,7 @@ namespace GameServer
 	{
 		public string Code;
 		public int State;                        // 1 open, 0 closed
-		public readonly Reward[] Rewards = { new Reward(), new Reward(), new Reward() };
+		public Reward[] Rewards = { new Reward(), new Reward(), new Reward() };
 		public string DateStart, DateEnd;        // yyyy-MM-dd
 	}
 
