@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public static class wlUtil {
     public static bool IS_DEBUG = true;
 
-    public static int ToInt(string s)
+    public static int ToInt(this string s)
     {
         try
         {

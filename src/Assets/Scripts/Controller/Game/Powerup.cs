@@ -5,6 +5,7 @@ public class Powerup : wlSeflRotate
     int mLayer;
     bool mTriggered;
     int mBulletLayer;
+    protected Player mPlayer;
 
     public Powerup()
     {
