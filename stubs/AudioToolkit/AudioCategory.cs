@@ -1,0 +1,15 @@
+// Stand-in for ClockStone Audio Toolkit's AudioCategory: a named group of audio items with one volume.
+using System.Collections.Generic;
+
+public class AudioCategory
+{
+	public string Name;
+	public float Volume = 1f;
+
+	internal List<AudioItem> items = new List<AudioItem>();
+
+	internal AudioCategory(string name)
+	{
+		Name = name;
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for DOTween (DG.Tweening): its one-time setup; the game makes no DOTween tweens.
+namespace DG.Tweening
+{
+	public enum LogBehaviour
+	{
+		Default,
+	}
+
+	public static class DOTween
+	{
+		public static bool initialized;
+		public static LogBehaviour logBehaviour;
+
+		public static void Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour)
+		{
+			initialized = true;
+			DOTween.logBehaviour = logBehaviour;
+		}
+	}
+}

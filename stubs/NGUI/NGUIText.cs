@@ -1,0 +1,9 @@
+// Stand-in for NGUI's NGUIText: only its text alignment values.
+public static class NGUIText
+{
+	public enum Alignment
+	{
+		Left,
+		Center,
+	}
+}

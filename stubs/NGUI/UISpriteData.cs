@@ -1,0 +1,16 @@
+// Stand-in for NGUI's UISpriteData: one sprite of an atlas (size, border and padding).
+[System.Serializable]
+public class UISpriteData
+{
+	public string name = "Sprite";
+	public int width = 0;
+	public int height = 0;
+	public int borderLeft = 0;
+	public int borderRight = 0;
+	public int borderTop = 0;
+	public int borderBottom = 0;
+	public int paddingLeft = 0;
+	public int paddingRight = 0;
+	public int paddingTop = 0;
+	public int paddingBottom = 0;
+}
