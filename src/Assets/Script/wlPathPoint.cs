@@ -65,34 +65,40 @@ public class wlPathPoint : MonoBehaviour
         mPoints = new Vector3[count];
         mDistances = new float[count];
         mRotations = new Quaternion[count];
+        Vector3[] tangents = new Vector3[count];
         for (int i = 0; i < n - 1; i++)
         {
             Vector3 p0 = cps[Mathf.Max(i - 1, 0)];
             Vector3 p3 = cps[Mathf.Min(i + 2, n - 1)];
-            for (int s = 0; s < STEPS; s++)
+            for (int s = 0; s <= STEPS; s++)
             {
-                mPoints[i * STEPS + s] = CatmullRom(p0, cps[i], cps[i + 1], p3, (float)s / STEPS);
+                CatmullRom(p0, cps[i], cps[i + 1], p3, (float)s / STEPS, out mPoints[i * STEPS + s], out tangents[i * STEPS + s]);
             }
         }
-        mPoints[count - 1] = cps[n - 1];
+        if (n == 1)
+        {
+            mPoints[0] = cps[0];
+            tangents[0] = Vector3.forward;
+        }
 
         float yaw = 0;
-        mDistances[0] = 0;
-        for (int k = 1; k < count; k++)
+        for (int k = 0; k < count; k++)
         {
-            Vector3 dir = mPoints[k] - mPoints[k - 1];
-            mDistances[k] = mDistances[k - 1] + dir.magnitude;
+            if (k > 0)
+            {
+                mDistances[k] = mDistances[k - 1] + (mPoints[k] - mPoints[k - 1]).magnitude;
+            }
 
-            // 水平方向太短(竖直的一段)时沿用上一段的水平朝向
+            // 水平方向太短(竖直的一段)时沿用上一点的水平朝向
+            Vector3 dir = tangents[k];
             float flat = Mathf.Sqrt(dir.x * dir.x + dir.z * dir.z);
             if (flat > 0.0001f)
             {
                 yaw = Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
             }
             float pitch = dir.magnitude > 0.0001f ? -Mathf.Atan2(dir.y, flat) * Mathf.Rad2Deg : 0;
-            mRotations[k - 1] = Quaternion.Euler(pitch, yaw, 0);
+            mRotations[k] = Quaternion.Euler(pitch, yaw, 0);
         }
-        mRotations[count - 1] = count > 1 ? mRotations[count - 2] : Quaternion.identity;
         mLength = mDistances[count - 1];
         mHeight = cps[0].y - cps[n - 1].y;
     }
@@ -117,7 +123,12 @@ public class wlPathPoint : MonoBehaviour
     public Quaternion GetRotation(float percent)
     {
         float t;
-        return mRotations[Find(percent, out t)];
+        int k = Find(percent, out t);
+        if (k + 1 >= mRotations.Length)
+        {
+            return mRotations[k];
+        }
+        return Quaternion.Slerp(mRotations[k], mRotations[k + 1], t);
     }
 
     public Vector3 GetUpDir(float percent)
@@ -188,9 +199,12 @@ public class wlPathPoint : MonoBehaviour
         return p;
     }
 
-    private static Vector3 CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
+    // 经过p1, p2的样条在t处的点和切线
+    private static void CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t, out Vector3 point, out Vector3 tangent)
     {
-        return 0.5f * (2f * p1 + (p2 - p0) * t + (2f * p0 - 5f * p1 + 4f * p2 - p3) * t * t
-                       + (3f * p1 - p0 - 3f * p2 + p3) * t * t * t);
+        Vector3 a = 2f * p0 - 5f * p1 + 4f * p2 - p3;
+        Vector3 b = 3f * p1 - p0 - 3f * p2 + p3;
+        point = 0.5f * (2f * p1 + (p2 - p0) * t + a * t * t + b * t * t * t);
+        tangent = 0.5f * ((p2 - p0) + a * (2f * t) + b * (3f * t * t));
     }
 }
