@@ -59,6 +59,12 @@ public class wlPathMovObj : wlPathMark
         }
     }
 
+    void OnDespawned()
+    {
+        // 回到内存池, 不再跟着原来的区域走
+        mRegion = null;
+    }
+
     void FixedUpdate()
     {
         if (mRegion == null)

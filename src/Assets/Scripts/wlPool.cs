@@ -16,7 +16,6 @@ public static class wlPool
 
 	class Particles
 	{
-		public GameObject proto;
 		public int max;
 		public bool canGrow;
 		public List<GameObject> objs = new List<GameObject>();
@@ -149,7 +148,6 @@ public static class wlPool
 			p = new Particles();
 			mParticles[o.name] = p;
 		}
-		p.proto = o;
 		p.max = max;
 		p.canGrow = canGrow;
 		for (int i = p.objs.Count; i < num; i++)
@@ -177,7 +175,7 @@ public static class wlPool
 		{
 			if (p.objs.Count >= p.max && !p.canGrow)
 				return null;
-			go = Object.Instantiate(p.proto) as GameObject;
+			go = Object.Instantiate(o) as GameObject;
 			p.objs.Add(go);
 		}
 		go.transform.parent = null;
