@@ -11,11 +11,12 @@ public class wlNumber : MonoBehaviour
     public bool isShowZero;
     public int mMaxSize;
 
-    private UISprite mSprite;
-    private string mPrefix;
-    private int mNum;
-    private string mText = string.Empty;
-    private List<UISprite> mDigits = new List<UISprite>();
+    // 复制对像(Instantiate)时要一起复制
+    [SerializeField] private UISprite mSprite;
+    [SerializeField] private string mPrefix;
+    [SerializeField] private int mNum;
+    [SerializeField] private string mText = string.Empty;
+    [SerializeField] private List<UISprite> mDigits = new List<UISprite>();
 
     public static wlNumber CreateFromUISprite(UISprite sprite)
     {
