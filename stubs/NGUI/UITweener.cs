@@ -23,7 +23,8 @@ public abstract class UITweener : MonoBehaviour
 	public void Sample(float factor)
 	{
 		factor = Mathf.Clamp01(factor);
-		if (animationCurve != null) factor = animationCurve.Evaluate(factor);
+		// no curve (or one with no keys) tweens linearly
+		if (animationCurve != null && animationCurve.length > 0) factor = animationCurve.Evaluate(factor);
 		OnUpdate(factor);
 	}
 
