@@ -128,7 +128,7 @@ public class BossField : MonoBehaviour
 		mShadowBlinkTime = 0.25f;
 	}
 	
-	public void ShadowClear(float delay)
+	public void ShadowClear(float delay = 0f)
 	{
 		mShadowDelayTime = 0f;
 		if(mRedShadow != null)

@@ -1912,7 +1912,7 @@ public class UIManager : MonoBehaviour
     private object mParam1 = null;
     private object mParam2 = null;
 
-    public void ChargeMoney(CommonType.PayType iap_id, ChargeCallBack func, object param1, object param2)
+    public void ChargeMoney(CommonType.PayType iap_id, ChargeCallBack func, object param1 = null, object param2 = null)
     {
         if (iap_id == CommonType.PayType.VIP3 || iap_id == CommonType.PayType.VIP4)
         {
@@ -2106,7 +2106,7 @@ public class UIManager : MonoBehaviour
 
     TweenAlpha mTAMask = null;
 
-    public void ShowMask(MaskCallBack onAllWhite, MaskCallBack onAllClear)
+    public void ShowMask(MaskCallBack onAllWhite, MaskCallBack onAllClear = null)
     {
         StartCoroutine(_ShowMask(onAllWhite, onAllClear));
     }

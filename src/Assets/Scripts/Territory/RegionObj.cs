@@ -618,7 +618,7 @@ public class RegionObj : System.IComparable
 		return o;
 	}
 	
-	public GameObject Create(List<GameObject> prefabs)
+	public GameObject Create(List<GameObject> prefabs = null)
 	{
 		GameObject gameObj=null;
 		
