@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
 using ICSharpCode.SharpZipLib.Zip;
-using CommonType;
-using GameLevel;
+using static CommonType;
+using static GameLevel;
 
 public class StageManager : MonoBehaviour {
 	private const float radius = 4;
@@ -11,6 +11,7 @@ public class StageManager : MonoBehaviour {
 		FIND_PRECIOUS,
 		IN_STAGE
 	};
+	public static class ConstituteStageMapChunksTask { public const int TASK_BOSS_FOLLOW = (int)TaskSubType.AttackBossTimes; }	//关卡任务类型，见GetTaskType
 	public Vector3 mCameraPos;
 	public Vector3 mCameraRot;
 	private Vector3 mPriCameraPos;

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DataCharacters;
-using DataExps;
-using DataChallenge;
+using static DataCharacters;
+using static DataExps;
+using static DataChallenge;
 using System;
 
 public class Player : MonoBehaviour
