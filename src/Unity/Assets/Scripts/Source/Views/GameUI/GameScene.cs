@@ -700,7 +700,7 @@ public class GameScene : MonoBehaviour
         StopAllCooldown();
     }
 
-    public void ShowAddScoreEffect(int score, Vector3 pos, bool needEffect)
+    public void ShowAddScoreEffect(int score, Vector3 pos, bool needEffect = false)
     {
         if (GameManager.Instance.IsLowQuality)
         {
