@@ -2,21 +2,38 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class AudioController
+// the state lives on the scene object "AudioController" (made on first use), so it goes with the scene
+public class AudioController : MonoBehaviour
 {
-	static Dictionary<string, AudioCategory> mCategories = new Dictionary<string, AudioCategory>();
-	static Dictionary<string, AudioItem> mItems = new Dictionary<string, AudioItem>();
-	static List<AudioObject> mPlaying = new List<AudioObject>();
-	static AudioObject mMusic;
+	static AudioController mInstance;
+
+	Dictionary<string, AudioCategory> mCategories = new Dictionary<string, AudioCategory>();
+	Dictionary<string, AudioItem> mItems = new Dictionary<string, AudioItem>();
+	List<AudioObject> mPlaying = new List<AudioObject>();
+	AudioObject mMusic;
+
+	static AudioController Instance
+	{
+		get
+		{
+			if (mInstance == null)
+			{
+				GameObject go = new GameObject("AudioController");
+				DontDestroyOnLoad(go);
+				mInstance = go.AddComponent<AudioController>();
+			}
+			return mInstance;
+		}
+	}
 
 	// the category of that name (made on first use, volume 1)
 	public static AudioCategory GetCategory(string name)
 	{
 		AudioCategory cat;
-		if (!mCategories.TryGetValue(name, out cat))
+		if (!Instance.mCategories.TryGetValue(name, out cat))
 		{
 			cat = new AudioCategory(name);
-			mCategories[name] = cat;
+			Instance.mCategories[name] = cat;
 		}
 		return cat;
 	}
@@ -35,10 +52,10 @@ public static class AudioController
 	public static AudioItem AddToCategory(AudioCategory category, AudioClip clip, string name)
 	{
 		AudioItem item;
-		if (!mItems.TryGetValue(name, out item) || item.category != category)
+		if (!Instance.mItems.TryGetValue(name, out item) || item.category != category)
 		{
 			item = new AudioItem(name, category);
-			mItems[name] = item;
+			Instance.mItems[name] = item;
 			category.items.Add(item);
 		}
 		item.clips.Add(clip);
@@ -58,7 +75,7 @@ public static class AudioController
 	public static AudioObject Play(string audioID, Transform parent, float volume, float delay, float startTime)
 	{
 		AudioItem item;
-		if (audioID == null || !mItems.TryGetValue(audioID, out item))
+		if (audioID == null || !Instance.mItems.TryGetValue(audioID, out item))
 		{
 			Debug.LogWarning("AudioController: no audio item " + audioID);
 			return null;
@@ -72,9 +89,9 @@ public static class AudioController
 			go.transform.localPosition = Vector3.zero;
 		}
 		AudioObject obj = go.AddComponent<AudioObject>();
-		obj.Init(item, clip, volume, delay, startTime);
-		Purge();
-		mPlaying.Add(obj);
+		obj.Init(item, clip, delay, startTime);
+		Instance.mPlaying.RemoveAll(o => o == null);
+		Instance.mPlaying.Add(obj);
 		return obj;
 	}
 
@@ -84,47 +101,41 @@ public static class AudioController
 	public static AudioObject PlayMusic(string audioID, Transform parent, float volume, float delay, float startTime)
 	{
 		StopMusic(0f);
-		mMusic = Play(audioID, parent, volume, delay, startTime);
-		return mMusic;
+		Instance.mMusic = Play(audioID, parent, volume, delay, startTime);
+		return Instance.mMusic;
 	}
 
 	public static void StopMusic(float fadeOut)
 	{
-		if (mMusic != null) mMusic.Stop(fadeOut);
-		mMusic = null;
+		if (Instance.mMusic != null) Instance.mMusic.Stop(fadeOut);
+		Instance.mMusic = null;
 	}
 
 	public static void PauseMusic(float fadeOut)
 	{
-		if (mMusic != null) mMusic.Pause();
+		if (Instance.mMusic != null) Instance.mMusic.Pause();
 	}
 
 	public static void UnpauseMusic(float fadeIn)
 	{
-		if (mMusic != null) mMusic.Unpause();
+		if (Instance.mMusic != null) Instance.mMusic.Unpause();
 	}
 
 	public static void Stop(string audioID)
 	{
-		foreach (AudioObject o in mPlaying.ToArray())
+		foreach (AudioObject o in Instance.mPlaying.ToArray())
 			if (o != null && o.audioID == audioID) o.Stop();
-		Purge();
 	}
 
 	public static bool IsPlaying(string audioID)
 	{
-		foreach (AudioObject o in mPlaying)
+		foreach (AudioObject o in Instance.mPlaying)
 			if (o != null && o.audioID == audioID && o.isPlaying) return true;
 		return false;
 	}
 
 	internal static void Remove(AudioObject obj)
 	{
-		mPlaying.Remove(obj);
-	}
-
-	static void Purge()
-	{
-		mPlaying.RemoveAll(o => o == null);
+		if (mInstance != null) mInstance.mPlaying.Remove(obj);
 	}
 }

@@ -19,7 +19,7 @@ public class AudioObject : MonoBehaviour
 	// playing from the call to Play until it stops (its delay included)
 	public bool isPlaying { get { return mItem != null && !mStopped && !mPaused; } }
 
-	internal void Init(AudioItem item, AudioClip clip, float volume, float delay, float startTime)
+	internal void Init(AudioItem item, AudioClip clip, float delay, float startTime)
 	{
 		mItem = item;
 		mClip = clip;

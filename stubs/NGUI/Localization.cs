@@ -5,19 +5,21 @@ using UnityEngine;
 
 public static class Localization
 {
+	static TextAsset mAsset;
 	static Dictionary<string, string[]> mDictionary;
 	static string[] mLanguages;
+	static string mLanguage;
 	static int mIndex = 0;
 
+	// the language (a column of the header); the first one until set
 	public static string language
 	{
-		get { return Load() && mIndex < mLanguages.Length ? mLanguages[mIndex] : null; }
+		get { return Load() && mIndex < mLanguages.Length ? mLanguages[mIndex] : mLanguage; }
 		set
 		{
-			if (!Load()) return;
-			int i = System.Array.IndexOf(mLanguages, value);
-			if (i >= 0) mIndex = i;
-			else Debug.LogWarning("Localization: no language " + value);
+			mLanguage = value;
+			if (Load() && System.Array.IndexOf(mLanguages, value) < 0) Debug.LogWarning("Localization: no language " + value);
+			mIndex = mLanguages != null ? System.Math.Max(0, System.Array.IndexOf(mLanguages, value)) : 0;
 		}
 	}
 
@@ -30,17 +32,20 @@ public static class Localization
 		return key;
 	}
 
+	// (re)reads the texts when the installed TextAsset is not the one read last
 	static bool Load()
 	{
-		if (mDictionary != null) return true;
 		TextAsset asset = Resources.Load("Localization") as TextAsset;
 		if (asset == null) return false;
+		if (asset == mAsset && mDictionary != null) return true;
+		mAsset = asset;
 		List<List<string>> rows = ReadCSV(asset.text);
 		mDictionary = new Dictionary<string, string[]>();
 		mLanguages = new string[0];
 		if (rows.Count == 0) return true;
 		List<string> header = rows[0];
 		mLanguages = header.GetRange(1, header.Count - 1).ToArray();
+		mIndex = System.Math.Max(0, System.Array.IndexOf(mLanguages, mLanguage));
 		for (int r = 1; r < rows.Count; r++)
 		{
 			List<string> row = rows[r];

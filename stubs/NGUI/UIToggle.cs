@@ -40,6 +40,7 @@ public class UIToggle : UIWidgetContainer
 
 	void Register()
 	{
+		mList.RemoveAll(t => t == null);
 		if (!mList.Contains(this)) mList.Add(this);
 	}
 

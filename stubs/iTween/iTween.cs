@@ -195,6 +195,9 @@ public class iTween : MonoBehaviour
 	static void Launch(GameObject target, Hashtable args, string type, string method)
 	{
 		if (target == null || args == null) return;
+		// tweens whose objects are gone (e.g. with the scene) leave the lists
+		tweens.RemoveAll(t => (t["target"] as GameObject) == null);
+		mAll.RemoveAll(t => t == null);
 		Hashtable h = new Hashtable();
 		foreach (DictionaryEntry e in args)
 		{
