@@ -1,8 +1,41 @@
 // The start: installs the game's files, runs the server stand-in, plays the boot scene and passes on touches.
+using System;
+using System.Globalization;
+using System.IO;
+
 public static class Program
 {
 	public static int Main(string[] args)
 	{
+		Phone phone = new Phone(args.Length > 0 ? args[0] : "data");
+		phone.Install();
+		phone.Print = Console.WriteLine;
+		if (!phone.Boot()) Console.WriteLine("(the main menu did not come up)");
+		Console.WriteLine("> tap PATH | type PATH TEXT | swipe up|down|left|right | wait SECONDS | show PATH | quit");
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0) continue;
+			string answer = null;
+			switch (w[0])
+			{
+				case "tap": answer = w.Length > 1 ? phone.Tap(w[1]) : "tap PATH"; break;
+				case "type": answer = w.Length > 2 ? phone.Type(w[1], w[2]) : "type PATH TEXT"; break;
+				case "swipe": answer = phone.Swipe(w.Length > 1 ? w[1] : ""); break;
+				case "wait":
+					float s;
+					if (w.Length > 1 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out s)) phone.Wait(s);
+					else answer = "wait SECONDS";
+					break;
+				case "show": answer = w.Length > 1 ? phone.Show(w[1]) : "show PATH"; break;
+				case "quit": phone.Quit(); return 0;
+				default: answer = "unknown command: " + w[0]; break;
+			}
+			if (answer != null) Console.WriteLine(answer);
+			if (UnityEngine.Engine.QuitRequested) break;
+		}
+		phone.Quit();
 		return 0;
 	}
 }

@@ -380,6 +380,9 @@ namespace UnityEngine
 		internal static Type FindType(string name)
 		{
 			if (s_Types.TryGetValue(name, out Type found)) return found;
+			// the player loads its script assemblies, as Unity does
+			foreach (string script in new[] { "Assembly-CSharp-firstpass", "Assembly-CSharp" })
+				try { Assembly.Load(script); } catch (Exception) { }
 			Assembly[] asms = AppDomain.CurrentDomain.GetAssemblies();
 			Array.Sort(asms, (a, b) => Rank(a).CompareTo(Rank(b)));
 			foreach (Assembly a in asms)

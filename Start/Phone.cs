@@ -1,0 +1,151 @@
+// The engine's part of a device: installs the game's files, runs the server stand-in, opens the boot scene,
+// plays frames and passes on the user's touches.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+public class Phone
+{
+	public readonly string Root;                 // the data folder
+	public GameServer.Server Server;
+	public readonly List<string> Lines = new List<string>();   // what the game logs, in order
+	public Action<string> Print = delegate { };
+
+	static string Assets { get { return Path.Combine(AppContext.BaseDirectory, "assets"); } }
+	string DataPath { get { return Path.Combine(Root, "Data"); } }
+	string StreamingAssets { get { return Path.Combine(DataPath, "StreamingAssets"); } }
+	string Android { get { return Path.Combine(StreamingAssets, "android"); } }
+	string Web { get { return Path.Combine(Root, "web"); } }
+
+	public Phone(string root)
+	{
+		Root = Path.GetFullPath(root);
+		Engine.Log += (type, text) =>
+		{
+			string line = (type == LogType.Log ? "" : type + ": ") + text;
+			Lines.Add(line);
+			Print(line);
+		};
+	}
+
+	// The editor step, as Unity's build made the installed files; and the server's deployment.
+	public void Install()
+	{
+		Engine.Reset();
+		Engine.SetPaths(DataPath, StreamingAssets, Path.Combine(Root, "files"));
+		Directory.CreateDirectory(Android);
+		File.Copy(Path.Combine(Assets, "network.txt"), Path.Combine(Android, "network.txt"), true);
+		DataBuilder.Build(Path.Combine(Assets, "data"), Path.Combine(Android, "data.wl"));
+		ViewBuilder.Build(Assets, Android, DataPath);
+		Engine.Reset();
+
+		string urlBase = GameServer.Server.Setting(Path.Combine(Android, "network.txt"), "URL_BASE");
+		Directory.CreateDirectory(Path.Combine(Web, "arale_android"));
+		Directory.CreateDirectory(Path.Combine(Web, "res"));
+		File.Copy(Path.Combine(Android, "config.wl"), Path.Combine(Web, "arale_android", "config.wl"), true);
+		File.WriteAllText(Path.Combine(Web, "res", "url.txt"), urlBase + "res/ad.png&" + urlBase + "res/ad.html");
+		File.WriteAllBytes(Path.Combine(Web, "res", "ad.png"), new byte[0]);
+	}
+
+	// Starts the server stand-in and opens the boot scene; plays until the sign-in panel or the main menu is up.
+	public bool Boot(float maxSeconds = 120)
+	{
+		Server = new GameServer.Server(Path.Combine(Android, "network.txt"), Web);
+		Server.StorePath = Path.Combine(Root, "server.json");
+		Server.Start();
+		Engine.Reset();
+		Engine.SetPaths(DataPath, StreamingAssets, Path.Combine(Root, "files"));
+		ViewBuilder.Load(Path.Combine(Assets, "views", "boot.txt"));
+		Engine.Play();
+		return Engine.RunUntil(MenuUp, maxSeconds);
+	}
+
+	public static bool MenuUp()
+	{
+		GameObject qiandao = GameObject.Find("1280_720(Clone)/otherui/qiandao");
+		GameObject menu = GameObject.Find("1280_720(Clone)/mainmenu");
+		return GameObject.Find("uiloading") == null && (qiandao != null || menu != null);
+	}
+
+	public void Quit()
+	{
+		if (Server != null) Server.Stop();
+		Server = null;
+	}
+
+	// ---------- the touch screen's part ----------
+
+	public static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null) go = GameObject.Find("1280_720(Clone)/" + path);
+		return go;
+	}
+
+	// The click that NGUI would deliver to that object.
+	public string Tap(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) return "no such object on screen: " + path;
+		UICamera.Notify(go, "OnClick", null);
+		Engine.Step();
+		return null;
+	}
+
+	public string Type(string path, string text)
+	{
+		GameObject go = Find(path);
+		UIInput input = go == null ? null : go.GetComponent<UIInput>();
+		if (input == null) return "no input field on screen: " + path;
+		input.value = text;
+		Engine.Step();
+		return null;
+	}
+
+	public string Swipe(string dir)
+	{
+		Vector2 from = new Vector2(Screen.width / 2f, Screen.height / 2f), by;
+		switch (dir)
+		{
+			case "up": by = new Vector2(0, 200); break;
+			case "down": by = new Vector2(0, -200); break;
+			case "left": by = new Vector2(-200, 0); break;
+			case "right": by = new Vector2(200, 0); break;
+			default: return "swipe up|down|left|right";
+		}
+		Engine.Touch(0, from, TouchPhase.Began);
+		Engine.Step();
+		Engine.Touch(0, from + by * 0.5f, TouchPhase.Moved);
+		Engine.Step();
+		Engine.Touch(0, from + by, TouchPhase.Ended);
+		Engine.Step();
+		return null;
+	}
+
+	public void Wait(float seconds)
+	{
+		Engine.Run(seconds);
+	}
+
+	// The labels under an object, one a line: path = text (a digit-sprite number shows its value).
+	public string Show(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) return "no such object on screen: " + path;
+		StringBuilder sb = new StringBuilder();
+		Show(go.transform, go.name, sb);
+		return sb.ToString().TrimEnd('\n');
+	}
+
+	static void Show(Transform t, string path, StringBuilder sb)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		UILabel label = t.GetComponent<UILabel>();
+		if (label != null && !string.IsNullOrEmpty(label.text)) sb.Append(path).Append(" = ").Append(label.text).Append('\n');
+		wlNumber number = t.GetComponent<wlNumber>();
+		if (number != null) sb.Append(path).Append(" = ").Append(number.num).Append('\n');
+		foreach (Transform c in t) Show(c, path + "/" + c.name, sb);
+	}
+}
