@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 #region 角色表 ---------------------------------------------------------
 /// <summary>
-/// 角色表，行的顺序与GameManager.mStartChars一致（角色选择按下标取）
+/// 角色表，行的顺序与GameManager.mStartChars（Awake里CheckWebAsset设的9个）一致，角色选择按下标取
 /// </summary>
 public class DataCharacters : wlDataObject
 {
