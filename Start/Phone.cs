@@ -49,7 +49,8 @@ public class Phone
 		File.WriteAllBytes(Path.Combine(Web, "res", "ad.png"), new byte[0]);
 	}
 
-	// Starts the server stand-in and opens the boot scene; plays until the sign-in panel or the main menu is up.
+	// Starts the server stand-in and opens the boot scene; plays until the name dialog (first start), the sign-in panel
+	// or the main menu is up.
 	public bool Boot(float maxSeconds = 120)
 	{
 		Server = new GameServer.Server(Path.Combine(Android, "network.txt"), Web);
@@ -64,9 +65,7 @@ public class Phone
 
 	public static bool MenuUp()
 	{
-		GameObject qiandao = GameObject.Find("1280_720(Clone)/otherui/qiandao");
-		GameObject menu = GameObject.Find("1280_720(Clone)/mainmenu");
-		return GameObject.Find("uiloading") == null && (qiandao != null || menu != null);
+		return GameObject.Find("uiloading") == null && (Find("otherui/set_name") != null || Find("otherui/qiandao") != null || Find("mainmenu") != null);
 	}
 
 	public void Quit()

@@ -1,5 +1,6 @@
 // Stands in for UnityEngine.WWW: the request is made at construction (synchronously, so runs repeat): http:// (real HTTP,
-// the game only calls loopback), file:// URLs and bare absolute paths (read as files).
+// the game only calls loopback; done after the mobile network's latency of game time), file:// URLs and bare absolute
+// paths (read as files, done at once).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +13,9 @@ namespace UnityEngine
 	public sealed class WWW : IDisposable
 	{
 		static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		public const float NetworkLatency = 1f;      // seconds of unscaled game time an HTTP request takes
 		byte[] m_Bytes = new byte[0];
+		float m_DoneAt;
 		readonly Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
@@ -24,7 +27,10 @@ namespace UnityEngine
 			try
 			{
 				if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+				{
+					m_DoneAt = Time.realtimeSinceStartup + NetworkLatency;
 					Http(url, postData, headers);
+				}
 				else
 				{
 					string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
@@ -77,7 +83,7 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return true; } }
+		public bool isDone { get { return Time.realtimeSinceStartup >= m_DoneAt; } }
 		public float progress { get { return 1f; } }
 		public string error { get; private set; }
 		public byte[] bytes { get { return m_Bytes; } }
