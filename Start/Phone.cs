@@ -68,8 +68,10 @@ public class Phone
 		return GameObject.Find("uiloading") == null && (Find("otherui/set_name") != null || Find("otherui/qiandao") != null || Find("mainmenu") != null);
 	}
 
+	// The user leaves the game: the scene closes (the game saves in OnDestroy), then the server stops.
 	public void Quit()
 	{
+		Engine.Quit();
 		if (Server != null) Server.Stop();
 		Server = null;
 	}

@@ -242,6 +242,16 @@ namespace UnityEngine
 			}
 		}
 		// OnApplicationPause(bool) / OnApplicationFocus(bool) to every awake script of active objects
+		// The application closes: OnApplicationQuit, then the scene is destroyed (OnDisable, OnDestroy), as Unity does.
+		public static void Quit()
+		{
+			if (!s_Playing) return;
+			SendAll("OnApplicationQuit", null);
+			foreach (GameObject go in s_Objects.ToArray())
+				if (!go.m_Destroyed && go.m_InScene && go.transform.m_Parent == null) DestroyNow(go);
+			s_Playing = false;
+		}
+
 		public static void SendApplicationPause(bool paused) { SendAll("OnApplicationPause", paused); }
 		public static void SendApplicationFocus(bool focused) { SendAll("OnApplicationFocus", focused); }
 		static void SendAll(string message, object arg)
