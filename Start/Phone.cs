@@ -90,6 +90,17 @@ public class Phone
 	{
 		GameObject go = Find(path);
 		if (go == null) return "no such object on screen: " + path;
+		Collider c = go.GetComponent<Collider>();
+		if (c != null && go.transform.root.name != "1280_720(Clone)" && Camera.main != null)
+		{
+			// an object of the 3D scene: a touch at its screen point, as the main camera sees it
+			Vector3 p = Camera.main.WorldToScreenPoint(c.bounds.center);
+			Engine.Touch(0, new Vector2(p.x, p.y), TouchPhase.Began);
+			Engine.Step();
+			Engine.Touch(0, new Vector2(p.x, p.y), TouchPhase.Ended);
+			Engine.Step();
+			return null;
+		}
 		UICamera.Notify(go, "OnClick", null);
 		Engine.Step();
 		return null;

@@ -42,6 +42,9 @@ namespace UnityEngine
 			if (m == null) foreach (MethodInfo c in ms) if (c.GetParameters().Length == 0) { m = c; break; }
 			if (m == null) m = ms[0];
 			object[] args = m.GetParameters().Length == 0 ? null : new object[] { arg };
+			// a number is passed as the number type the method takes (iTween's onupdate sends floats to int callbacks)
+			if (args != null && arg is IConvertible && !(arg is string) && m.GetParameters()[0].ParameterType.IsPrimitive && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))
+				args[0] = Convert.ChangeType(arg, m.GetParameters()[0].ParameterType);
 			object result;
 			try { result = m.Invoke(target, args); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
