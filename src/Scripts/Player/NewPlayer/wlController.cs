@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 滑屏控制: 在mRect(屏幕比例坐标, 原点在左下)内按下, 拖动超过MIN_SWIPE(屏幕宽度的比例)即判定一次方向,
 /// 判定的方向在这一帧里由getSwipeDirection取得, 其余时候为Null. 手指和鼠标都可以.
+/// 空的mRect(跑酷时关卡设为Rect(0,0,0,0))不限区域.
 /// </summary>
 public class wlController : MonoBehaviour
 {
@@ -54,7 +55,7 @@ public class wlController : MonoBehaviour
 		{
 			mStartPos = mLastPos;
 			// 不在区域内按下的不算
-			mDone = !mRect.Contains(new Vector2(mLastPos.x / Screen.width, mLastPos.y / Screen.height));
+			mDone = mRect.width > 0 && mRect.height > 0 && !mRect.Contains(new Vector2(mLastPos.x / Screen.width, mLastPos.y / Screen.height));
 		}
 
 		if ((pressed || mPressed) && !mDone)
