@@ -21,13 +21,18 @@ public class RunTests
 		Game.Wait(phone, () => Phone.Find("World/1/stage1") != null);
 	}
 
-	// taps the stage's marker, then the start button; plays until the role runs
+	// taps the stage's marker, then the start button; plays until the loading screen is gone and the role runs
 	static void StartStage(Phone phone, int stage)
 	{
 		Game.Tap(phone, "World/1/stage" + stage);
 		Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
 		Game.Tap(phone, "otherui/game_stage/stage_box/begin");
-		Game.Wait(phone, () => Player.Instance.IsActive());
+		Running(phone);
+	}
+
+	static void Running(Phone phone)
+	{
+		Game.Wait(phone, () => Player.Instance.IsActive() && !Player.Instance.isPause && LoadingScene.Instance().mInstUI == null);
 	}
 
 	static Phone Run()
@@ -87,6 +92,158 @@ public class RunTests
 			hp = p.mHealth;
 			RunTo(phone, 290);
 			Assert.True(hp - p.mHealth >= Player.COLLIDE_SUB_HP, "the next region's obstacle in the right lane hits");
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void StagePropsAreBoughtOnTheStageBoxAndUsedFromTheHud()
+	{
+		Phone phone = Menu();
+		try
+		{
+			OpenStages(phone);
+			Game.Tap(phone, "World/1/stage1");
+			Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
+			Game.Tap(phone, "otherui/game_stage/stage_box/background/three_box1/bg_down03/btn");
+			Assert.Equal(0, User.Instance.GetCoin());
+			Assert.Equal(1, User.Instance.GetItemNum(3002));
+			Assert.Equal("1", Game.Label("otherui/game_stage/stage_box/background/three_box1/bg_down03/num/lbnum"));
+
+			// the shield costs 800 coins: none left, so the device is asked for coins and answers unpaid
+			Game.Tap(phone, "otherui/game_stage/stage_box/background/three_box1/bg_down01/btn");
+			Game.Tap(phone, "otherui/buy_props/sub_bg/btn_down_confirm");
+			Game.Wait(phone, () => Phone.Find("otherui/buy_props") == null);
+			Engine.Run(1);
+			Assert.Equal(0, User.Instance.GetItemNum(3003));
+			Assert.Equal(0, User.Instance.GetCoin());
+
+			Game.Tap(phone, "otherui/game_stage/stage_box/begin");
+			Game.Wait(phone, () => Phone.Find("ingame_main/cleaner") != null);
+			Game.Tap(phone, "ingame_main/cleaner");
+			Assert.Equal(0, User.Instance.GetItemNum(3002));
+			Assert.Contains(Player.Instance.mEquips, e => e is Cleaner);
+
+			// no shield in stock and no coins: the game pauses for the purchase; giving up resumes the run
+			Game.Tap(phone, "ingame_main/sheild");
+			Assert.True(Player.Instance.isPause);
+			Game.Tap(phone, "otherui/buy_props/sub_bg/btn_down_cancel");
+			Assert.False(Player.Instance.isPause);
+			Assert.DoesNotContain(Player.Instance.mEquips, e => e is Shield);
+		}
+		finally { phone.Quit(); }
+	}
+
+	// runs into the obstacles of the right lane until the role is down and the continue box is up
+	static void Die(Phone phone)
+	{
+		Assert.Null(phone.Swipe("right"));
+		Game.Wait(phone, () => Phone.Find("otherui/continue_box/bg_01/btn") != null, 60);
+	}
+
+	[Fact]
+	public void ADeadRoleContinuesForNineDiamonds()
+	{
+		Phone phone = Run();
+		try
+		{
+			User.Instance.AddCash(10);
+			Die(phone);
+			Game.Tap(phone, "otherui/continue_box/bg_01/btn");
+			Assert.Equal(1, User.Instance.GetCash());
+			Assert.Null(Phone.Find("otherui/continue_box"));
+			Assert.Equal(1, Player.Instance.GetContinueTimes());
+			Assert.Equal(Player.Instance.GetMaxHP(), Player.Instance.mHealth);
+			float z = Player.Instance.transform.position.z;
+			Engine.Run(2);
+			Assert.True(Player.Instance.transform.position.z > z + 20, "the role runs on");
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void WithoutDiamondsTheContinueIsPaidOrTheRunEnds()
+	{
+		Phone phone = Run();
+		try
+		{
+			Die(phone);
+			Game.Tap(phone, "otherui/continue_box/bg_01/btn");
+			Assert.True(Player.Instance.isPause, "the countdown waits for the purchase");
+			Game.Tap(phone, "otherui/buy_props/sub_bg/btn_down_confirm");
+			Game.Wait(phone, () => !Player.Instance.isPause);
+			Assert.NotNull(Phone.Find("otherui/continue_box"));
+			Assert.Equal(0, Player.Instance.GetContinueTimes());
+
+			Engine.PayAnswer = "yes";
+			Game.Tap(phone, "otherui/continue_box/bg_01/btn");
+			Game.Tap(phone, "otherui/buy_props/sub_bg/btn_down_confirm");
+			Game.Wait(phone, () => Player.Instance.GetContinueTimes() == 1);
+			Assert.Null(Phone.Find("otherui/continue_box"));
+			Assert.Equal(0, User.Instance.GetCash());
+			Game.Wait(phone, () => phone.Server.Log.Contains("20040 0"));
+
+			// dead again and no answer: after the countdown the result screen comes
+			Engine.PayAnswer = "no";
+			Die(phone);
+			Game.Wait(phone, () => Phone.Find("game_result/restart") != null, 15);
+			Assert.Equal(1, Player.Instance.GetContinueTimes());
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void APausedRunStandsStillResumesAfterTheCountdownAndEndsFromThePause()
+	{
+		Phone phone = Run();
+		try
+		{
+			Engine.Run(1);
+			Game.Tap(phone, "ingame_main/pause");
+			Assert.True(Player.Instance.isPause);
+			Assert.Equal("1、初次奔跑", Game.Label("ingame_pause/box2/background/bg_yellow/level_lb"));
+			float z = Player.Instance.transform.position.z;
+			Engine.Run(3);
+			Assert.Equal(z, Player.Instance.transform.position.z);
+
+			Game.Tap(phone, "otherui/ingame_pause/continue");
+			Assert.Null(Phone.Find("otherui/ingame_pause"));
+			Engine.Run(3);
+			Assert.True(Player.Instance.isPause, "3, 2, 1");
+			Game.Wait(phone, () => !Player.Instance.isPause, 3);
+			Engine.Run(1);
+			Assert.True(Player.Instance.transform.position.z > z + 10);
+
+			Game.Tap(phone, "ingame_main/pause");
+			Game.Tap(phone, "otherui/ingame_pause/main_btn");
+			Game.Wait(phone, () => Phone.Find("game_result/restart") != null);
+			Assert.Equal(4, User.Instance.GetEnergy());
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void AFinishedStageAddsTheCoinsUploadsTheScoreAndGoesOnToTheNextStage()
+	{
+		Phone phone = Run();
+		try
+		{
+			Game.Wait(phone, () => Phone.Find("game_result/restart") != null, 150);
+			Assert.Equal(4, User.Instance.GetStagePhase(1));
+			Assert.Equal(2, User.Instance.GetUnlockGameStage());
+			Assert.Equal(3, User.Instance.GetCapsuleNum());
+			int coins = Player.Instance.GetCurCoin();
+			Assert.True(coins >= 200);
+			Game.Wait(phone, () => User.Instance.GetCoin() == 500 + coins);
+			Assert.Contains("20019 0", phone.Server.Log);
+			Assert.Equal(Player.Instance.GetCurScore(), phone.Server.Accounts[0].MaxScore);
+			Assert.Equal(Player.Instance.GetCurScore(), User.Instance.GetMaxScore());
+
+			Engine.Run(10);
+			Game.Tap(phone, "game_result/restart");
+			Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
+			Assert.Equal(2, User.Instance.GetInGameStage());
+			Assert.Equal("2、跳跃达人", Game.Label("otherui/game_stage/stage_box/background/bg_yellow/level_lb"));
 		}
 		finally { phone.Quit(); }
 	}
