@@ -247,4 +247,68 @@ public class RunTests
 		}
 		finally { phone.Quit(); }
 	}
+
+	[Fact]
+	public void ATreasureHuntPaysTheGemsOfEachTargetReached()
+	{
+		Phone phone = Menu();
+		try
+		{
+			Game.Tap(phone, "menurole/find_btn");
+			Game.Wait(phone, () => Phone.Find("ingame_main/target_box/enter") != null && LoadingScene.Instance().mInstUI == null);
+			Assert.Equal(StageManager.EN_STAGE_TYPE.FIND_PRECIOUS, StageManager.Instance.GetState());
+			Assert.Matches("^map[12]_start$", RegionManager.Instance.GetRegion(1).name);
+			Assert.Equal(4, User.Instance.GetEnergy());
+			Assert.Equal(1, User.Instance.findPreciousTimes);
+			Game.Tap(phone, "ingame_main/target_box/enter");
+			Running(phone);
+
+			RunTo(phone, 290);
+			Assert.Equal(0, User.Instance.GetItemNum(3015));
+			RunTo(phone, 310);
+			Assert.Equal(1, User.Instance.GetItemNum(3015));
+			Game.Wait(phone, () => Game.Label("ingame_main/jewelry/red_num") == "1", 3);
+			RunTo(phone, 610);
+			Assert.Equal(1, User.Instance.GetItemNum(3016));
+
+			// the run ends when the role is worn out; the result screen leads back to the main menu
+			Game.Wait(phone, () => Phone.Find("game_result/restart") != null, 120);
+			Engine.Run(10);
+			Assert.Equal("1", Game.Label("game_result/question3/btn_2/lb199"));
+			Game.Tap(phone, "game_result/restart");
+			Game.Wait(phone, () => Phone.Find("menurole/find_btn") != null);
+			Assert.Equal(StageManager.EN_STAGE_TYPE.FIND_PRECIOUS, StageManager.Instance.GetState());
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void TheSecondTreasureHuntOfTheDayCostsCoinsOrAPurchase()
+	{
+		Phone phone = Menu();
+		try
+		{
+			User.Instance.findPreciousTimes = 1;
+			UIManager.Instance.mFindPreciousScript.InitStart(1);
+			Assert.Equal("1000", Game.Label("menurole/find_btn/num"));
+
+			// 500 coins: the device is asked for coins and answers unpaid; no hunt, no energy spent
+			Game.Tap(phone, "menurole/find_btn");
+			Game.Wait(phone, () => Phone.Find("otherui/buy_props/sub_bg/btn_down_confirm") != null);
+			Game.Tap(phone, "otherui/buy_props/sub_bg/btn_down_confirm");
+			Game.Wait(phone, () => Phone.Find("otherui/buy_props") == null);
+			Engine.Run(2);
+			Assert.Equal(5, User.Instance.GetEnergy());
+			Assert.Equal(1, User.Instance.findPreciousTimes);
+			Assert.Null(Phone.Find("ingame_main/target_box"));
+
+			User.Instance.AddCoin(600);
+			Game.Tap(phone, "menurole/find_btn");
+			Game.Wait(phone, () => Phone.Find("ingame_main/target_box/enter") != null);
+			Assert.Equal(100, User.Instance.GetCoin());
+			Assert.Equal(2, User.Instance.findPreciousTimes);
+			Assert.Equal(4, User.Instance.GetEnergy());
+		}
+		finally { phone.Quit(); }
+	}
 }
