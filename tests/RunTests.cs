@@ -311,4 +311,40 @@ public class RunTests
 		}
 		finally { phone.Quit(); }
 	}
+
+	[Fact]
+	public void OnlyUnlockedStagesAreChosenAndALockedOneIsBoughtWithDiamonds()
+	{
+		Phone phone = Menu();
+		try
+		{
+			OpenStages(phone);
+			Game.Tap(phone, "World/1/stage2");
+			Engine.Run(1);
+			Assert.Null(Phone.Find("otherui/game_stage/stage_box"));
+
+			// stage 2 done: stage 3 is open to choose but locked until paid for
+			User.Instance.SetUnlockGameStage(3);
+			Game.Tap(phone, "World/1/stage3");
+			Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/background/three_box2") != null);
+			Assert.Equal(3, User.Instance.GetInGameStage());
+			Assert.Null(Phone.Find("otherui/game_stage/stage_box/begin"));
+			Assert.Equal("x30", Game.Label("otherui/game_stage/stage_box/background/three_box2/bg_down02/num"));
+
+			// no diamonds: the device is asked and answers unpaid
+			Game.Tap(phone, "otherui/game_stage/stage_box/background/three_box2/bg_down02/btn");
+			Game.Tap(phone, "otherui/buy_props/sub_bg/btn_down_confirm");
+			Game.Wait(phone, () => Phone.Find("otherui/buy_props") == null);
+			Engine.Run(1);
+			Assert.Equal(0, User.Instance.GetStagePhase(3));
+
+			User.Instance.AddCash(40);
+			Game.Tap(phone, "otherui/game_stage/stage_box/background/three_box2/bg_down02/btn");
+			Game.Tap(phone, "otherui/buy_props/sub_bg/btn_down_confirm");
+			Assert.Equal(1, User.Instance.GetStagePhase(3));
+			Assert.Equal(10, User.Instance.GetCash());
+			Assert.NotNull(Phone.Find("otherui/game_stage/stage_box/begin"));
+		}
+		finally { phone.Quit(); }
+	}
 }
