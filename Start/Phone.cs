@@ -125,9 +125,18 @@ public class Phone
 		return null;
 	}
 
+	// The user waits: frames pass at the device's pace, so the wall clock that the game also reads (SystemTime, the
+	// lucky wheel's DateTime.Now) moves with the game's time.
 	public void Wait(float seconds)
 	{
-		Engine.Run(seconds);
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		int n = (int)Math.Round(seconds / Engine.FrameTime);
+		for (int i = 0; i < n; i++)
+		{
+			int ahead = (int)(i * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
+			if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+			Engine.Step();
+		}
 	}
 
 	// The labels under an object, one a line: path = text (a digit-sprite number shows its value).

@@ -17,10 +17,10 @@ public static class Program
 		{
 			string[] w = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0) continue;
-			string answer = null;
+			string answer = null, rest = w.Length > 1 ? line.Trim().Substring(w[0].Length).Trim() : null;   // a path may hold spaces ("scroll view")
 			switch (w[0])
 			{
-				case "tap": answer = w.Length > 1 ? phone.Tap(w[1]) : "tap PATH"; break;
+				case "tap": answer = rest != null ? phone.Tap(rest) : "tap PATH"; break;
 				case "type": answer = w.Length > 2 ? phone.Type(w[1], w[2]) : "type PATH TEXT"; break;
 				case "swipe": answer = phone.Swipe(w.Length > 1 ? w[1] : ""); break;
 				case "wait":
@@ -28,7 +28,7 @@ public static class Program
 					if (w.Length > 1 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out s)) phone.Wait(s);
 					else answer = "wait SECONDS";
 					break;
-				case "show": answer = w.Length > 1 ? phone.Show(w[1]) : "show PATH"; break;
+				case "show": answer = rest != null ? phone.Show(rest) : "show PATH"; break;
 				case "quit": phone.Quit(); return 0;
 				default: answer = "unknown command: " + w[0]; break;
 			}
