@@ -125,6 +125,25 @@ public class Phone
 		return null;
 	}
 
+	// A key of the device for one frame (the back key is Escape).
+	public string Key(string name)
+	{
+		KeyCode key;
+		if (!Enum.TryParse(name, true, out key)) return "no such key: " + name;
+		Engine.Key(key);
+		Engine.Step();
+		return null;
+	}
+
+	// The user switches to another app and comes back.
+	public void Pause()
+	{
+		Engine.SendApplicationPause(true);
+		Engine.Step();
+		Engine.SendApplicationPause(false);
+		Engine.Step();
+	}
+
 	public void Wait(float seconds)
 	{
 		Engine.Run(seconds);

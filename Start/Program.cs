@@ -11,7 +11,7 @@ public static class Program
 		phone.Install();
 		phone.Print = Console.WriteLine;
 		if (!phone.Boot()) Console.WriteLine("(the main menu did not come up)");
-		Console.WriteLine("> tap PATH | type PATH TEXT | swipe up|down|left|right | wait SECONDS | show PATH | quit");
+		Console.WriteLine("> tap PATH | type PATH TEXT | swipe up|down|left|right | key NAME | pause | wait SECONDS | show PATH | quit");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -22,6 +22,8 @@ public static class Program
 			{
 				case "tap": answer = w.Length > 1 ? phone.Tap(w[1]) : "tap PATH"; break;
 				case "type": answer = w.Length > 2 ? phone.Type(w[1], w[2]) : "type PATH TEXT"; break;
+				case "key": answer = w.Length > 1 ? phone.Key(w[1]) : "key NAME"; break;
+				case "pause": phone.Pause(); break;
 				case "swipe": answer = phone.Swipe(w.Length > 1 ? w[1] : ""); break;
 				case "wait":
 					float s;

@@ -7,8 +7,10 @@ public class Action20039 : BaseAction
 	{
 	}
 
+    // the save as user.dat holds it: what 10000's RecoveryData writes back and 20041's playerData shows
     protected override void SendParameter(NetWriter writer, ActionParam actionParam)
     {
+        writer.writeString("UserData", User.Instance.ToSaveData());
     }
 
     protected override void DecodePackage(NetReader reader)
