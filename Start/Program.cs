@@ -35,7 +35,7 @@ public static class Program
 				default: answer = "unknown command: " + w[0]; break;
 			}
 			if (answer != null) Console.WriteLine(answer);
-			if (UnityEngine.Engine.QuitRequested) break;
+			if (UnityEngine.Engine.QuitRequested) { Console.WriteLine("(the game quit)"); break; }
 		}
 		phone.Quit();
 		return 0;

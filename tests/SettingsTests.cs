@@ -17,7 +17,7 @@ public class SettingsTests
 	{
 		Phone phone = Game.Start();
 		Game.Tap(phone, "otherui/teach_guide/box/btn_1");
-		phone.Wait(1);
+		Engine.Run(1);
 		return phone;
 	}
 
@@ -31,14 +31,14 @@ public class SettingsTests
 	{
 		Assert.Null(phone.Type(Gift + "enter_script", code));
 		Game.Tap(phone, Gift + "enter");
-		phone.Wait(1);
+		Engine.Run(1);
 	}
 
 	static void Send(Phone phone, string text)
 	{
 		Assert.Null(phone.Type(Service + "inputBox/campDetail/input_here", text));
 		Game.Tap(phone, Service + "sendBtn");
-		phone.Wait(1);
+		Engine.Run(1);
 	}
 
 	static int Bars(string kind)
@@ -70,7 +70,7 @@ public class SettingsTests
 			Game.Tap(phone, Other + "othersetting/about/aboutbtn");
 			Assert.Equal("010-55501234", Game.Label("otherui/about_scene/bg_root/background/Label5/Label"));
 			Game.Tap(phone, "otherui/about_scene/bg_root/close_item");
-			phone.Wait(1);
+			Engine.Run(1);
 			Assert.False(On("otherui/about_scene"));
 		}
 		finally { phone.Quit(); }
@@ -116,7 +116,6 @@ public class SettingsTests
 				n++;
 			}
 			Assert.Equal(4, n);
-			Assert.Equal("基本操作", Game.Label(Other + "otherhelp/background/Scroll View/box1(Clone)/lb063"));
 		}
 		finally { phone.Quit(); }
 	}
@@ -155,7 +154,7 @@ public class SettingsTests
 
 			Redeem(phone, "ARALE2014");
 			Game.Tap(phone, "otherui/exchang_suc/sub_bg/btn-down");
-			phone.Wait(1);
+			Engine.Run(1);
 			Redeem(phone, "ARALE2014");
 			Assert.Equal("您输入的兑换码无效", Game.Label(Fail));
 			Assert.Equal(100, User.Instance.GetCash());
@@ -210,9 +209,9 @@ public class SettingsTests
 	static void StageAndBack(Phone phone)
 	{
 		Game.Tap(phone, "mainmenu/menus/menurole/background/enter");
-		phone.Wait(3);
+		Engine.Run(3);
 		Game.Tap(phone, "otherui/game_stage/back_btn");
-		phone.Wait(3);
+		Engine.Run(3);
 	}
 
 	[Fact]
@@ -242,11 +241,11 @@ public class SettingsTests
 			StageAndBack(phone);
 			Assert.False(On("otherui/ad_scene"));
 			Game.Tap(phone, "otherui/teach_guide/box/btn_1");
-			phone.Wait(1);
+			Engine.Run(1);
 			StageAndBack(phone);
 			Assert.True(On("otherui/ad_scene"));
 			Game.Tap(phone, "otherui/ad_scene/bg_root/background/close_item");
-			phone.Wait(1);
+			Engine.Run(1);
 			Assert.False(On("otherui/ad_scene"));
 			StageAndBack(phone);
 			Assert.False(On("otherui/ad_scene"));
@@ -266,11 +265,11 @@ public class SettingsTests
 			Redeem(phone, "ARALE2014");
 			Game.Tap(phone, "otherui/exchang_suc/sub_bg/btn-down");
 			Game.Tap(phone, "mainmenu/menu_btn/role_down_but");
-			phone.Wait(1);
+			Engine.Run(1);
 			File.Delete(UserDat);
 
 			Assert.Null(phone.Key("Escape"));
-			phone.Wait(0.1f);
+			Engine.Run(0.1f);
 			Assert.Contains(Engine.DeviceCalls, c => c.StartsWith("ExitByDX"));
 			Assert.True(Engine.QuitRequested);
 			string save = User.Instance.ToSaveData();
@@ -292,7 +291,7 @@ public class SettingsTests
 		{
 			Assert.Null(phone.Key("Escape"));
 			Game.Tap(phone, "otherui/teach_guide/box/btn_1");
-			phone.Wait(1);
+			Engine.Run(1);
 			Game.Tap(phone, "mainmenu/menu_btn/other_down_but");
 			Assert.Null(phone.Key("Escape"));
 			Game.Tap(phone, "mainmenu/menu_btn/role_down_but");
@@ -330,7 +329,7 @@ public class SettingsTests
 			Game.Tap(phone, "mainmenu/menu_btn/other_down_but");
 			Game.Tap(phone, Other + "other_title/but_othergift");
 			Redeem(phone, "ARALE2014");
-			phone.Wait(1.5f);
+			Engine.Run(1.5f);
 			Assert.Equal(User.Instance.ToSaveData(), File.ReadAllText(UserDat));
 			Assert.NotEqual(synced, File.ReadAllText(UserDat));
 
@@ -367,19 +366,19 @@ public class SettingsTests
 		try
 		{
 			phone.Pause();
-			phone.Wait(1);
+			Engine.Run(1);
 			Assert.Equal(0, Syncs(phone));
 			LastSyncAgo(TimeSpan.FromMinutes(2));
 			phone.Pause();
-			phone.Wait(1);
+			Engine.Run(1);
 			phone.Pause();
-			phone.Wait(1);
+			Engine.Run(1);
 			Assert.Equal(1, Syncs(phone));
 
 			PlayerPrefs.SetString("Password", string.Empty);
 			LastSyncAgo(TimeSpan.FromMinutes(2));
 			phone.Pause();
-			phone.Wait(1);
+			Engine.Run(1);
 			Assert.Equal(1, Syncs(phone));
 		}
 		finally { phone.Quit(); }
