@@ -401,56 +401,81 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 16: an unpaid VIP order leaves the level as it was, on the device and on the server.
+	// Job 16: an unpaid VIP order leaves the level as it was, on the device and on the server; a level the server
+	// already holds (bought on another device) is not sold again.
 	[Fact]
-	public void UnpaidVipIsNotGranted()
+	public void VipIsNotGrantedUnpaidNorSoldTwice()
 	{
 		Phone phone = Game.Start();
 		try
 		{
 			Game.Tap(phone, "mainmenu/menu_btn/shop_down_but");
 			Game.Tap(phone, Shop + "shop_title/but_role");
-			Click(UIManager.Instance.mShopSceneScript.mShopVips[3].mBuyButn.gameObject);
+			System.Collections.Generic.List<ShopVip> vips = UIManager.Instance.mShopSceneScript.mShopVips;
+			Click(vips[3].mBuyButn.gameObject);
 			Game.Wait(phone, () => Phone.Find(Fail) != null);
 			Engine.Run(2);
 			Message(phone, "充值失败！");
 			Assert.Equal(0, User.Instance.vipLevel);
 			Assert.Equal(0, Player(phone).VipLevel);
 			Assert.Empty(Player(phone).PayRecords);
+
+			lock (phone.Server.Lock) Player(phone).VipLevel = 1;
+			Click(vips[0].mBuyButn.gameObject);
+			Message(phone, "已购买");
+			Assert.Equal(0, User.Instance.vipLevel);
+			Assert.Equal(0, User.Instance.GetCash());
 		}
 		finally { phone.Quit(); }
 	}
 
-	// Job 21: the wheel costs 40 diamonds; short of them it sells 60 first (unpaid: no spin); it stops on a prize
-	// that the pop-up names and the player gets.
+	// Spins the wheel that the go button started (it turns for about 6 s of the device's clock) and checks that the
+	// prize the pop-up names was given; closes the pop-up.
+	static void Prize(Phone phone)
+	{
+		int cash = User.Instance.GetCash(), coins = User.Instance.GetCoin();
+		Stopwatch spin = Stopwatch.StartNew();
+		while (Phone.Find(Popup) == null && spin.ElapsedMilliseconds < 20000) phone.Wait(0.5f);
+		string name = Game.Label(Popup + "/sub_bg/box/item(Clone)/name");
+		int num = int.Parse(Game.Label(Popup + "/sub_bg/box/item(Clone)/num"));
+		Chest prize = DataManager.Instance.chestMoney.mList.Find(c => c.name == name && c.num == num);
+		Assert.NotNull(prize);
+		if (prize.subid == "3011") Assert.Equal(cash + num, User.Instance.GetCash());
+		else if (prize.subid == "3010") Assert.Equal(coins + num, User.Instance.GetCoin());
+		else Assert.Equal(num, User.Instance.GetItemNum(int.Parse(prize.subid)));
+		Game.Tap(phone, Popup + "/sub_bg/btn-down");
+		Game.Wait(phone, () => Phone.Find(Popup) == null);
+	}
+
+	// Job 21: a free draw (from the daily tasks) spins for nothing; then the wheel costs 40 diamonds, and short of them
+	// it sells 60 first (unpaid: no spin); it stops on a prize that the pop-up names and the player gets.
 	[Fact]
 	public void SpinTheLuckyWheel()
 	{
 		Phone phone = Game.Start();
 		try
 		{
+			Game.Wait(phone, () => Phone.Find(Popup) == null);   // the sign-in reward has gone
+			User.Instance.freeDrawGiftTimes = 1;                 // the three daily tasks were done
 			Game.Tap(phone, Role + "chase_btn");
+			Assert.NotNull(Phone.Find(Wheel + "go/free"));
+			Game.Tap(phone, Wheel + "go");
+			Prize(phone);
+			Assert.Equal(0, User.Instance.freeDrawGiftTimes);
+			Assert.Equal(0, User.Instance.GetCash());
+			Assert.Null(Phone.Find(Wheel + "go/free"));
+
 			Game.Tap(phone, Wheel + "go");
 			Assert.Equal("是否花费6元购买60钻石？", Game.Label("otherui/buy_props/sub_bg/message"));
 			Confirm(phone);
 			Message(phone, "充值失败！");
 			Assert.Equal(0, User.Instance.GetCash());
 
-			int coins = User.Instance.GetCoin();
 			Engine.PayAnswer = "yes";
 			Game.Tap(phone, Wheel + "go");
 			Confirm(phone);
 			Assert.Equal(20, User.Instance.GetCash());
-			Stopwatch spin = Stopwatch.StartNew();
-			while (Phone.Find(Popup) == null && spin.ElapsedMilliseconds < 20000) phone.Wait(0.5f);   // it turns for 6 s
-			string name = Game.Label(Popup + "/sub_bg/box/item(Clone)/name");
-			int num = int.Parse(Game.Label(Popup + "/sub_bg/box/item(Clone)/num"));
-			Chest prize = DataManager.Instance.chestMoney.mList.Find(c => c.name == name && c.num == num);
-			Assert.NotNull(prize);
-			if (prize.subid == "3011") Assert.Equal(20 + num, User.Instance.GetCash());
-			else if (prize.subid == "3010") Assert.Equal(coins + num, User.Instance.GetCoin());
-			else Assert.Equal(num, User.Instance.GetItemNum(int.Parse(prize.subid)));
-			Game.Tap(phone, Popup + "/sub_bg/btn-down");
+			Prize(phone);
 			Game.Tap(phone, "otherui/Roulette/sub_bg/closebtn");
 			Game.Wait(phone, () => Phone.Find("otherui/Roulette") == null);
 		}
