@@ -79,7 +79,7 @@ public static class CommonType
     public enum TaskState
     {
         Normal,
-        UnFinished,
+        UnFinished = Normal,    //未完成即正常（监听中）：每日任务界面以此显示灰色按钮
         Finished,
         Rewarded
     }

@@ -129,6 +129,11 @@ public class TaskOpCheScene : MonoBehaviour
             {
                 UIManager.Instance.AnimDisappear(mSubBg, gameObject);
             }
+            if (UIManager.Instance.mDailyTaskSceneScript.mIsHaveFreeDraw == 1)
+            {
+                // 每日任务全部领取：弹框关闭后 DailyTaskScene 提示获得免费抽奖
+                UIManager.Instance.mDailyTaskSceneScript.mIsHaveFreeDraw = 2;
+            }
             if (mRechargeId >= 0)
             {
                 mRechargeId = -1;

@@ -873,7 +873,6 @@ public class User : MonoBehaviour
 			{
 				mTrophyMem[i].ProcessEvent(type, param1, param2);
 			}
-			TaskManager.Instance.ListenedProcessEvent(type, param1, param2);
 		}
 		
 		// flaks
