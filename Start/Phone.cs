@@ -95,6 +95,23 @@ public class Phone
 		return null;
 	}
 
+	// A finger pressed and lifted on the screen where the object is: raw input that the game reads itself (Input and its
+	// own raycasts), as on a screen covered by a mask, e.g. the tutorial's highlighted buttons. NGUI's click is Tap.
+	public string Touch(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) return "no such object on screen: " + path;
+		Camera cam = NGUITools.FindCameraForLayer(go.layer);
+		if (cam == null) return "no camera shows " + path;
+		Collider c = go.GetComponent<Collider>();
+		Vector2 at = cam.WorldToScreenPoint(c != null ? c.bounds.center : go.transform.position);
+		Engine.Touch(0, at, TouchPhase.Began);
+		Engine.Step();
+		Engine.Touch(0, at, TouchPhase.Ended);
+		Engine.Step();
+		return null;
+	}
+
 	public string Type(string path, string text)
 	{
 		GameObject go = Find(path);

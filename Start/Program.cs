@@ -11,7 +11,7 @@ public static class Program
 		phone.Install();
 		phone.Print = Console.WriteLine;
 		if (!phone.Boot()) Console.WriteLine("(the main menu did not come up)");
-		Console.WriteLine("> tap PATH | type PATH TEXT | swipe up|down|left|right | wait SECONDS | show PATH | quit");
+		Console.WriteLine("> tap PATH | touch PATH | type PATH TEXT | swipe up|down|left|right | wait SECONDS | show PATH | quit");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -21,6 +21,7 @@ public static class Program
 			switch (w[0])
 			{
 				case "tap": answer = w.Length > 1 ? phone.Tap(w[1]) : "tap PATH"; break;
+				case "touch": answer = w.Length > 1 ? phone.Touch(w[1]) : "touch PATH"; break;
 				case "type": answer = w.Length > 2 ? phone.Type(w[1], w[2]) : "type PATH TEXT"; break;
 				case "swipe": answer = phone.Swipe(w.Length > 1 ? w[1] : ""); break;
 				case "wait":

@@ -231,7 +231,7 @@ public class TaskTests
 		try
 		{
 			// a run of 60 m counts 60 toward 100 m, once
-			TaskManager.PlayerTask run = User.Instance.GetTrophys()[1];
+			TaskManager.PlayerTask run = System.Array.Find(User.Instance.GetTrophys(), t => t.id == 309);
 			Play(run, 0.6f);
 			Game.Tap(phone, "mainmenu/menu_btn/trophy_down_but");
 			Assert.Equal(CommonType.TaskState.Normal, run.state);
@@ -259,6 +259,106 @@ public class TaskTests
 			Assert.Null(Phone.Find("mainmenu/menu_btn/trophy_down_but/red_spot"));
 			Game.Tap(phone, "mainmenu/menu_btn/trophy_down_but");
 			Assert.Equal("已领取", Game.Label("mainmenu/menus/menutrophy/Scroll View/item(Clone)/already_receive"));
+		}
+		finally { phone.Quit(); }
+	}
+
+	// the user presses the highlighted button of each step (the tutorial reads the touch and raycasts it itself)
+	static void Touch(Phone phone, params string[] paths)
+	{
+		foreach (string path in paths)
+		{
+			Assert.Null(phone.Touch(path));
+			phone.Wait(1);
+		}
+	}
+
+	// what a run leaves in the save: the tutorial's step, a task event, coins earned
+	static Phone AfterRun(Phone phone, int step, CommonType.TaskSubType done, int coins = 0)
+	{
+		TaskManager.Instance.FireEvent(done, 0, 1);
+		User.Instance.AddCoin(coins);
+		User.Instance.SetTeachStep(step);
+		User.Instance.Save();
+		phone.Quit();
+		return Game.Boot(phone.Root);
+	}
+
+	[Fact]
+	public void TutorialGuidesThroughTheMenusAndEndsWithTenDiamonds()
+	{
+		const string Trophy = "mainmenu/menu_btn/trophy_down_but", TrophyBtn = "mainmenu/menus/menutrophy/Scroll View/item(Clone)/btn",
+			Ok = Popup + "/sub_bg/btn-down", Role = "mainmenu/menu_btn/role_down_but", Up = "mainmenu/menus/menurole/roleup_btn";
+		Phone phone = Game.Start();
+		try
+		{
+			Game.Tap(phone, "otherui/teach_guide/box/btn_0");
+			Assert.Equal(1, User.Instance.GetTeachStep());
+			// the first run (steps 1-7) ends with a finished "one run" trophy and the boss's step 8
+			phone = AfterRun(phone, 8, CommonType.TaskSubType.RunTimes, 2000);
+			Assert.Equal("领取奖励", UIManager.Instance.mIntroTxt.text);
+			Touch(phone, Trophy, TrophyBtn, Ok, Role, Up, "mainmenu/rolelevelup/box_0/before_max/LVup_btn", "mainmenu/rolelevelup/back_btn");
+			Assert.Equal(2, User.Instance.GetRoleLevel(1001));
+			Assert.Equal(15, User.Instance.GetTeachStep());
+			Assert.Equal("寻宝模式可以获得宝石", UIManager.Instance.mIntroTxt.text);
+
+			// the treasure hunt (step 15) finishes the second trophy, whose gems pay the skill level
+			phone = AfterRun(phone, 16, CommonType.TaskSubType.FindPrecious);
+			int cash = User.Instance.GetCash();
+			Touch(phone, Trophy, TrophyBtn, Ok, Role, Up, "mainmenu/rolelevelup/box_1/before_max/LVup_btn", "mainmenu/rolelevelup/back_btn",
+				"mainmenu/menu_btn/friend_down_but", Role);
+			Assert.Equal(1, User.Instance.GetSkillLevel(1001));
+			Assert.Equal("完成教学奖励", Game.Label(Popup + "/sub_bg/box/item(Clone)/desc"));
+			Assert.Equal(cash + 10, User.Instance.GetCash());
+			Assert.Equal(1, User.Instance.GetTutorial());
+			Game.Tap(phone, Ok);
+
+			// the first finished daily task starts the task guide at the next visit of the menu
+			Play(User.Instance.GetCurrentAllDailyTask()[0]);
+			Assert.Equal(1, User.Instance.GetTaskTutorial());
+			phone.Quit();
+			phone = Game.Boot(phone.Root);
+			Assert.Equal("完成任务领取大量资源", UIManager.Instance.mIntroTxt.text);
+			Touch(phone, "mainmenu/menus/menurole/dailytask", Daily + "1_finish/question1_but", Ok, "otherui/menutask/dailytask/set_title_down/btn");
+			Assert.Equal(CommonType.TaskState.Rewarded, User.Instance.GetCurrentAllDailyTask()[0].state);
+			Assert.Equal(2, User.Instance.GetTaskTutorial());
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void TutorialRules()
+	{
+		Phone phone = Game.Start();
+		try
+		{
+			// a touch beside the highlighted start button does nothing; only runs and treasure hunts count toward tasks
+			Game.Tap(phone, "otherui/teach_guide/box/btn_0");
+			Assert.Null(phone.Touch("mainmenu/menu_btn/trophy_down_but"));
+			Assert.Equal(1, UIManager.Instance.mMainMenuScript.mTeachStep);
+			TaskManager.PlayerTask[] trophies = User.Instance.GetTrophys();
+			TaskManager.Instance.FireEvent(CommonType.TaskSubType.Kill, 4001, 1);
+			TaskManager.Instance.FireEvent(CommonType.TaskSubType.RunTimes, 0, 1);
+			Assert.Equal(CommonType.TaskState.Finished, trophies[0].state);
+			Assert.Equal(CommonType.TaskState.Normal, System.Array.Find(trophies, t => t.id == 306).state);
+		}
+		finally { phone.Quit(); }
+
+		// skipped: not asked again, and every event counts
+		phone = Game.Start();
+		try
+		{
+			Game.Tap(phone, "otherui/teach_guide/box/btn_1");
+			Assert.Equal(1, User.Instance.GetTutorial());
+			Assert.Equal(2, User.Instance.GetTaskTutorial());
+		}
+		finally { phone.Quit(); }
+		phone = Game.Boot(phone.Root);
+		try
+		{
+			Assert.Null(Phone.Find("otherui/teach_guide"));
+			TaskManager.Instance.FireEvent(CommonType.TaskSubType.Kill, 4001, 1);
+			Assert.Equal(CommonType.TaskState.Finished, System.Array.Find(User.Instance.GetTrophys(), t => t.id == 306).state);
 		}
 		finally { phone.Quit(); }
 	}
