@@ -236,6 +236,7 @@ public class RegisterAccount : MonoBehaviour
             PlayerPrefs.SetString("Password", mPWD);
             wlFile.Instance.deleteUserInfo(wlFile.GetWritePath() + "/user.dat");
             wlFile.Instance.Write(wlFile.GetWritePath() + "/user.dat", mRecoverData);
+            User.Instance.Load();
             Application.Quit();
         }
     }
