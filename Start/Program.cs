@@ -11,7 +11,7 @@ public static class Program
 		phone.Install();
 		phone.Print = Console.WriteLine;
 		if (!phone.Boot()) Console.WriteLine("(the main menu did not come up)");
-		Console.WriteLine("> tap PATH | type PATH TEXT | swipe up|down|left|right | key NAME | pause | wait SECONDS | show PATH | quit");
+		Console.WriteLine("> tap PATH | touch PATH | type PATH TEXT | swipe up|down|left|right | key NAME | pause | wait SECONDS | show PATH | quit");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -21,6 +21,7 @@ public static class Program
 			switch (w[0])
 			{
 				case "tap": answer = rest != null ? phone.Tap(rest) : "tap PATH"; break;
+				case "touch": answer = rest != null ? phone.Touch(rest) : "touch PATH"; break;
 				case "type": answer = w.Length > 2 ? phone.Type(w[1], w[2]) : "type PATH TEXT"; break;
 				case "key": answer = w.Length > 1 ? phone.Key(w[1]) : "key NAME"; break;
 				case "pause": phone.Pause(); break;
