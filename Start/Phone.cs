@@ -90,18 +90,24 @@ public class Phone
 	{
 		GameObject go = Find(path);
 		if (go == null) return "no such object on screen: " + path;
-		Collider c = go.GetComponent<Collider>();
-		if (c != null && go.transform.root.name != "1280_720(Clone)" && Camera.main != null)
-		{
-			// an object of the 3D scene: a touch at its screen point, as the main camera sees it
-			Vector3 p = Camera.main.WorldToScreenPoint(c.bounds.center);
-			Engine.Touch(0, new Vector2(p.x, p.y), TouchPhase.Began);
-			Engine.Step();
-			Engine.Touch(0, new Vector2(p.x, p.y), TouchPhase.Ended);
-			Engine.Step();
-			return null;
-		}
 		UICamera.Notify(go, "OnClick", null);
+		Engine.Step();
+		return null;
+	}
+
+	// A finger pressed and lifted on the screen where the object is: raw input that the game reads itself (Input and its
+	// own raycasts), as on a screen covered by a mask, e.g. the tutorial's highlighted buttons. NGUI's click is Tap.
+	public string Touch(string path)
+	{
+		GameObject go = Find(path);
+		if (go == null) return "no such object on screen: " + path;
+		Camera cam = NGUITools.FindCameraForLayer(go.layer);
+		if (cam == null) return "no camera shows " + path;
+		Collider c = go.GetComponent<Collider>();
+		Vector2 at = cam.WorldToScreenPoint(c != null ? c.bounds.center : go.transform.position);
+		Engine.Touch(0, at, TouchPhase.Began);
+		Engine.Step();
+		Engine.Touch(0, at, TouchPhase.Ended);
 		Engine.Step();
 		return null;
 	}
@@ -136,9 +142,37 @@ public class Phone
 		return null;
 	}
 
+	// A key of the device for one frame (the back key is Escape).
+	public string Key(string name)
+	{
+		KeyCode key;
+		if (!Enum.TryParse(name, true, out key)) return "no such key: " + name;
+		Engine.Key(key);
+		Engine.Step();
+		return null;
+	}
+
+	// The user switches to another app and comes back.
+	public void Pause()
+	{
+		Engine.SendApplicationPause(true);
+		Engine.Step();
+		Engine.SendApplicationPause(false);
+		Engine.Step();
+	}
+
+	// The user waits: frames pass at the device's pace, so the wall clock that the game also reads (SystemTime, the
+	// lucky wheel's DateTime.Now) moves with the game's time.
 	public void Wait(float seconds)
 	{
-		Engine.Run(seconds);
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		int n = (int)Math.Round(seconds / Engine.FrameTime);
+		for (int i = 0; i < n; i++)
+		{
+			int ahead = (int)(i * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
+			if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+			Engine.Step();
+		}
 	}
 
 	// The labels under an object, one a line: path = text (a digit-sprite number shows its value).

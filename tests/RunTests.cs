@@ -24,7 +24,7 @@ public class RunTests
 	// taps the stage's marker, then the start button; plays until the loading screen is gone and the role runs
 	static void StartStage(Phone phone, int stage)
 	{
-		Game.Tap(phone, "World/1/stage" + stage);
+		Assert.Null(phone.Touch("World/1/stage" + stage));
 		Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
 		Game.Tap(phone, "otherui/game_stage/stage_box/begin");
 		Running(phone);
@@ -103,7 +103,7 @@ public class RunTests
 		try
 		{
 			OpenStages(phone);
-			Game.Tap(phone, "World/1/stage1");
+			Assert.Null(phone.Touch("World/1/stage1"));
 			Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
 			Game.Tap(phone, "otherui/game_stage/stage_box/background/three_box1/bg_down03/btn");
 			Assert.Equal(0, User.Instance.GetCoin());
@@ -319,13 +319,13 @@ public class RunTests
 		try
 		{
 			OpenStages(phone);
-			Game.Tap(phone, "World/1/stage2");
+			Assert.Null(phone.Touch("World/1/stage2"));
 			Engine.Run(1);
 			Assert.Null(Phone.Find("otherui/game_stage/stage_box"));
 
 			// stage 2 done: stage 3 is open to choose but locked until paid for
 			User.Instance.SetUnlockGameStage(3);
-			Game.Tap(phone, "World/1/stage3");
+			Assert.Null(phone.Touch("World/1/stage3"));
 			Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/background/three_box2") != null);
 			Assert.Equal(3, User.Instance.GetInGameStage());
 			Assert.Null(Phone.Find("otherui/game_stage/stage_box/begin"));
