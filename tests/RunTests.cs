@@ -347,4 +347,46 @@ public class RunTests
 		}
 		finally { phone.Quit(); }
 	}
+
+	[Fact]
+	public void SupermanIsBeatenByKickingHisBulletsBackDodgingHisRushAndClickingFreeOfHisGrip()
+	{
+		Phone phone = Menu();
+		try
+		{
+			// stage 5 (unlocked for the test): the superman comes at 3000 points; the task is to hit him 3, 6, 10 times
+			User.Instance.SetUnlockGameStage(5);
+			User.Instance.SetStagePhase(1, 5);
+			OpenStages(phone);
+			StartStage(phone, 5);
+			Game.Wait(phone, () => Player.Instance.mBoss != null, 120);
+			Player p = Player.Instance;
+			Assert.IsType<SuperMan>(p.mBoss);
+
+			// the player's part: leave a lane the boss lights for his rush, tap the screen while he holds the role
+			bool caught = false, down = false;
+			Game.Wait(phone, () =>
+			{
+				if (p.mIsCatchByBoss)
+				{
+					caught = true;
+					down = !down;
+					Engine.Touch(0, new Vector2(360, 640), down ? TouchPhase.Began : TouchPhase.Ended);
+				}
+				foreach (GameObject w in GameObject.FindObjectsOfType<GameObject>())
+					if (w.name == "warning(Clone)" && Mathf.Abs(w.transform.position.x - p.GetCurLane() * p.GetLaneWidth()) < 1 && !p.isPause)
+					{
+						Assert.Null(phone.Swipe(p.GetCurLane() <= 0 ? "right" : "left"));
+						break;
+					}
+				return p.mBoss == null || !p.IsActive();
+			}, 120);
+			Assert.True(p.IsActive(), "the role survives the fight");
+			Assert.True(caught);
+			Assert.False(p.IsInBattle());
+			Assert.Equal(4, User.Instance.GetStagePhase(5));
+			Assert.Equal(p.GetMaxHP(), p.mHealth, 1);
+		}
+		finally { phone.Quit(); }
+	}
 }
