@@ -134,6 +134,35 @@ public class RunTests
 		finally { phone.Quit(); }
 	}
 
+	[Fact]
+	public void PowerUpsOnTheTrackShieldTheRoleAndCleanTheCoinsOfTheOtherLanes()
+	{
+		Phone phone = Run();
+		try
+		{
+			Player p = Player.Instance;
+			Assert.Null(phone.Swipe("left"));
+			RunTo(phone, 45);
+			Assert.Contains(p.mEquips, e => e is Shield);
+
+			// the roadcone at 170 in the left lane breaks the shield instead of the role
+			RunTo(phone, 160);
+			float hp = p.mHealth;
+			RunTo(phone, 180);
+			Assert.True(hp - p.mHealth < 10);
+			Assert.DoesNotContain(p.mEquips, e => e is Shield);
+
+			// the cleaner at 185 sucks in the coins of the middle lane (10 to 80 in each region) from the left one
+			RunTo(phone, 190);
+			Assert.Contains(p.mEquips, e => e is Cleaner);
+			int coins = p.GetCurCoin();
+			RunTo(phone, 260);
+			Assert.True(p.GetCurCoin() >= coins + 10, "coins " + coins + " -> " + p.GetCurCoin());
+			Assert.Equal(-1, p.GetCurLane());
+		}
+		finally { phone.Quit(); }
+	}
+
 	// runs into the obstacles of the right lane until the role is down and the continue box is up
 	static void Die(Phone phone)
 	{
