@@ -44,7 +44,8 @@ public class Phone
 		string urlBase = GameServer.Server.Setting(Path.Combine(Android, "network.txt"), "URL_BASE");
 		Directory.CreateDirectory(Path.Combine(Web, "arale_android"));
 		Directory.CreateDirectory(Path.Combine(Web, "res"));
-		File.Copy(Path.Combine(Android, "config.wl"), Path.Combine(Web, "arale_android", "config.wl"), true);
+		string webConfig = Path.Combine(Web, "arale_android", "config.wl");   // the server's first deployment; later the operator publishes there
+		if (!File.Exists(webConfig)) File.Copy(Path.Combine(Android, "config.wl"), webConfig);
 		File.WriteAllText(Path.Combine(Web, "res", "url.txt"), urlBase + "res/ad.png&" + urlBase + "res/ad.html");
 		File.WriteAllBytes(Path.Combine(Web, "res", "ad.png"), new byte[0]);
 	}

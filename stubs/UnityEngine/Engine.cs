@@ -125,10 +125,11 @@ namespace UnityEngine
 
 		// ---- inside the stand-in ----
 
-		internal static void RaiseLog(LogType type, string message)
+		static readonly object s_LogLock = new object();
+		internal static void RaiseLog(LogType type, string message)   // any thread may log (the game's download thread does)
 		{
 			Action<LogType, string> l = Log;
-			if (l != null) l(type, message);
+			if (l != null) lock (s_LogLock) l(type, message);
 		}
 
 		internal static void Register(GameObject go) { s_Objects.Add(go); }

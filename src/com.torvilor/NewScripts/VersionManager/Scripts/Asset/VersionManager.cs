@@ -470,7 +470,7 @@ public class VersionManager : MonoBehaviour
     {
         string path = VersionManager.WEB_RESOURCES_PATH + "/" + tname;
         FileDownload myFileDownload = this.gameObject.AddComponent<FileDownload>();
-        myFileDownload.Load(string.Empty,null, string.Empty, VersionManager.WEB_RESOURCES_PATH + "/" + name + ".wl", path, webconfigpath + name + ".wl", mparam, new FileDownload.LoadFinish(LoadDoneHandler), string.Empty,param, null,null,null);
+        myFileDownload.Load(string.Empty,null, string.Empty, VersionManager.WEB_RESOURCES_PATH + "/" + name + ".wl", path, webconfigpath + name + ".wl", mparam, new FileDownload.LoadFinish(LoadDoneHandler), name,param, null,null,null);
     }
     private void LoadWebAssetThenLoad(string name, string streamPath, string tname, string findname, string webconfigpath, object mparam, OnGameObj func,object param,System.Type mType)
     {
@@ -504,7 +504,7 @@ public class VersionManager : MonoBehaviour
             }
             mTfile.CurVersion = mTfile.TempfileVersion;
             mTfile.TempfileState = (int)VersionState.Normal;
-            mMyVersion[name] = mTfile;
+            mMyVersion[findname] = mTfile;
         }
         else
         {
@@ -512,7 +512,7 @@ public class VersionManager : MonoBehaviour
             {
                 mTfile.CurVersion = 0;
                 mTfile.TempfileState = (int)VersionState.Normal;
-                mMyVersion[name] = mTfile;
+                mMyVersion[findname] = mTfile;
             }
             else if (Application.internetReachability == NetworkReachability.NotReachable)
             {
