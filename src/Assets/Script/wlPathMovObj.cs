@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 沿区域路径移动的对像: 玩家走到离它fStartDistance以内(或者SetTrigger)后, 以fSpeed+fExtroSpeed沿路径移动,
+/// 沿区域路径移动的对像: 玩家走到离它fStartDistance以内(或者SetTrigger)后, 以fSpeed迎着玩家(沿路径往回)移动, 另以fExtroSpeed往前,
 /// 保持和路径的相对位置(车道, 高度); 触发时一起触发mTriggerLink里的对像
 /// </summary>
 public class wlPathMovObj : wlPathMark
@@ -104,7 +104,7 @@ public class wlPathMovObj : wlPathMark
             return;
         }
 
-        float d = mDistance + (fSpeed + fExtroSpeed) * Time.fixedDeltaTime;
+        float d = mDistance + (fExtroSpeed - fSpeed) * Time.fixedDeltaTime;
         // 不能走出现有的区域
         float ahead = 0;
         float behind = 0;

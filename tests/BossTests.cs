@@ -1,0 +1,145 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The robot boss of stage 6 (Superman's fight is in RunTests), its signal tower's click QTE.
+public class BossTests
+{
+	// the main menu of a first start, the tutorial prompt skipped
+	static Phone Menu()
+	{
+		Phone phone = Game.Start();
+		Game.Wait(phone, () => Phone.Find("otherui/teach_guide/box/btn_1") != null);
+		Game.Tap(phone, "otherui/teach_guide/box/btn_1");
+		return phone;
+	}
+
+	// stage 6 (unlocked for the test): the robot comes at 3000 points on map 2; the task is to hit him 1, 2, 3 times
+	static Player RobotStage(Phone phone)
+	{
+		User.Instance.SetUnlockGameStage(6);
+		User.Instance.SetStagePhase(1, 6);
+		Game.Tap(phone, "menurole/background/enter");
+		Game.Wait(phone, () => Phone.Find("World/1/stage6") != null);
+		Assert.Null(phone.Touch("World/1/stage6"));
+		Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
+		Game.Tap(phone, "otherui/game_stage/stage_box/begin");
+		Game.Wait(phone, () => Player.Instance.mBoss != null, 120);
+		Assert.IsType<Robot>(Player.Instance.mBoss);
+		Assert.Equal("map2_boss", RegionManager.Instance.GetRegion(1).name);
+		return Player.Instance;
+	}
+
+	// the player's part in the robot's fight, as the screen shows it (the camera looks back at the role and the robot
+	// chasing it): tap while the click time runs, leave the side his red shadow marks, run into the electrode like the
+	// pole on his head, kick the bullets rolling up from behind, dodge his bombs
+	static bool down;
+	static void Fight(Phone phone, Player p, bool tap)
+	{
+		if (Phone.Find("otherui/introduce/boss_click_time") != null)
+		{
+			down = tap && !down;
+			Engine.Touch(0, new Vector2(360, 640), down ? TouchPhase.Began : TouchPhase.Ended);
+			return;
+		}
+		if (p.isPause || p.mBoss == null) return;
+		Transform field = p.mBoss.GetBossField();
+		int lane = p.GetCurLane(), bullet = 2;
+		bool[] bomb = new bool[3];
+		string mark = null;
+		foreach (Transform t in p.mBoss.GetComponentsInChildren<Transform>())
+			if (t.name == "zhengji(Clone)") mark = "biaoshi1(Clone)";
+			else if (t.name == "fuji(Clone)") mark = "biaoshi2(Clone)";
+		foreach (GameObject g in GameObject.FindObjectsOfType<GameObject>())
+		{
+			if (!g.activeInHierarchy) continue;
+			Vector3 at = field.InverseTransformPoint(g.transform.position);
+			int l = Mathf.Clamp(Mathf.RoundToInt(at.x / p.GetLaneWidth()), -1, 1);
+			if (g.name == "bossShellShadow(Clone)") { Steer(phone, p, -Math.Sign(at.x)); return; }
+			if (g.name == mark) { Steer(phone, p, l); return; }
+			if (at.z < -30 && at.z > -50 && at.y < 1 && Mathf.Abs(at.x - l * p.GetLaneWidth()) < 0.3f)
+			{
+				if (g.name == "robot_bomb") bomb[l + 1] = true;
+				else if (g.name == "robot_bullet") bullet = l;
+			}
+		}
+		if (bullet != 2 && !bomb[bullet + 1]) Steer(phone, p, bullet);
+		else if (bomb[lane + 1]) Steer(phone, p, !bomb[1] ? 0 : !bomb[0] ? -1 : 1);
+	}
+
+	// a swipe toward the lane, as the screen shows it
+	static void Steer(Phone phone, Player p, int want)
+	{
+		int lane = p.GetCurLane();
+		if (want == lane) return;
+		Camera cam = p.mCamera.GetComponent<Camera>();
+		Vector3 side = p.transform.position + p.transform.rotation * new Vector3(want - lane, 0, 0);
+		Assert.Null(phone.Swipe(cam.WorldToScreenPoint(side).x < cam.WorldToScreenPoint(p.transform.position).x ? "left" : "right"));
+	}
+
+	[Fact]
+	public void TheRobotIsBeatenByKickingHisBulletsDodgingHisBombsAndBeatAndTakingTheElectrodesLikeHisPole()
+	{
+		Phone phone = Menu();
+		try
+		{
+			Player p = RobotStage(phone);
+			bool magnet = false;
+			Game.Wait(phone, () =>
+			{
+				magnet |= Phone.Find("ingame_main/boss_energy") != null;
+				Fight(phone, p, true);
+				return p.mBoss == null || !p.IsActive();
+			}, 120);
+			Assert.True(p.IsActive(), "the role survives the fight");
+			Assert.True(magnet, "the robot took out his magnet");
+			Assert.Equal(4, User.Instance.GetStagePhase(6));
+
+			// the task done, the run ends at the map's end
+			Game.Wait(phone, () => Phone.Find("game_result/restart") != null, 60);
+			Assert.Equal(6, User.Instance.GetUnlockGameStage());
+		}
+		finally { phone.Quit(); }
+	}
+
+	// the robot's big attack after his first beat is the signal tower or the magnet; this fight's dice give the tower
+	static Player TowerFight(Phone phone, bool tap)
+	{
+		Player p = RobotStage(phone);
+		UnityEngine.Random.seed = 2;
+		Game.Wait(phone, () => { Fight(phone, p, tap); return Phone.Find("otherui/introduce/boss_click_time") != null; }, 60);
+		return p;
+	}
+
+	[Fact]
+	public void ClickingTheRobotsSignalTowerFreeSendsItsMissileAtHimOtherwiseAtTheRole()
+	{
+		Phone phone = Menu();
+		try
+		{
+			Player p = TowerFight(phone, true);
+			Assert.True(p.mIsBindByBoss, "the tower holds the role");
+			Assert.Null(Phone.Find("ingame_main/boss_energy"));
+			float hp = p.mHealth;
+			Game.Wait(phone, () => { Fight(phone, p, true); return p.mBoss == null; }, 10);
+			Assert.False(p.mIsBindByBoss);
+			Assert.Null(Phone.Find("otherui/introduce/boss_click_time"));
+			Assert.Equal(hp, p.mHealth);
+			Assert.Equal(4, User.Instance.GetStagePhase(6));
+		}
+		finally { phone.Quit(); }
+
+		phone = Menu();
+		try
+		{
+			Player p = TowerFight(phone, false);
+			float hp = p.mHealth;
+			Engine.Run(6);
+			Assert.Null(Phone.Find("otherui/introduce/boss_click_time"));
+			Assert.False(p.mIsBindByBoss);
+			Assert.Equal(hp - Player.COLLIDE_SUB_HP, p.mHealth);
+			Assert.NotNull(p.mBoss);
+		}
+		finally { phone.Quit(); }
+	}
+}
