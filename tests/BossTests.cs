@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The robot boss of stage 6 (Superman's fight is in RunTests), its signal tower's click QTE.
+// The robot boss of stage 6 (Superman's fight is in RunTests), its signal tower's click QTE; the change-map power-up.
 public class BossTests
 {
 	// the main menu of a first start, the tutorial prompt skipped
@@ -139,6 +139,38 @@ public class BossTests
 			Assert.False(p.mIsBindByBoss);
 			Assert.Equal(hp - Player.COLLIDE_SUB_HP, p.mHealth);
 			Assert.NotNull(p.mBoss);
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void TheChangeMapPowerUpOfATreasureHuntCarriesTheRunOnInTheOtherMap()
+	{
+		Phone phone = Menu();
+		try
+		{
+			Game.Tap(phone, "menurole/find_btn");
+			Game.Wait(phone, () => Phone.Find("ingame_main/target_box/enter") != null && LoadingScene.Instance().mInstUI == null);
+			Game.Tap(phone, "ingame_main/target_box/enter");
+			Player p = Player.Instance;
+			int map = RegionManager.Instance.GetMapId();
+
+			// the power-up lies in the left lane of the map's region 4, behind the mark at 70
+			Game.Wait(phone, () => RegionManager.Instance.GetRegion(1).name == "map" + map + "_region4" && p.GetDistance() > 75, 60);
+			float run = p.mTotalDistance;
+			Assert.Null(phone.Swipe("left"));
+			Game.Wait(phone, () => LoadingScene.Instance().mInstUI != null, 5);
+			Game.Wait(phone, () => LoadingScene.Instance().mInstUI == null && !p.isPause);
+			Assert.Equal(3 - map, RegionManager.Instance.GetMapId());
+			Assert.Equal("map" + (3 - map) + "_start", RegionManager.Instance.GetRegion(1).name);
+			Assert.Equal(0, p.GetCurLane());
+			Assert.True(p.GetDistance() < 10);
+
+			// the hunt goes on: the distance run counts on toward the next target
+			Engine.Run(3);
+			Assert.True(p.GetDistance() > 40);
+			Assert.True(p.mTotalDistance > run + 40);
+			Assert.Equal(StageManager.EN_STAGE_TYPE.FIND_PRECIOUS, StageManager.Instance.GetState());
 		}
 		finally { phone.Quit(); }
 	}
