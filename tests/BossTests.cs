@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The robot boss of stage 6 (Superman's fight is in RunTests), its signal tower's click QTE; the change-map power-up.
+// The robot boss of stage 6 (Superman's fight is in RunTests), its signal tower's click QTE; the change-map power-up; the
+// tutorial's stage choice and first run (steps 1-7, its swipe lessons and hints, the superman's tutorial).
 public class BossTests
 {
 	// the main menu of a first start, the tutorial prompt skipped
@@ -171,6 +172,129 @@ public class BossTests
 			Assert.True(p.GetDistance() > 40);
 			Assert.True(p.mTotalDistance > run + 40);
 			Assert.Equal(StageManager.EN_STAGE_TYPE.FIND_PRECIOUS, StageManager.Instance.GetState());
+		}
+		finally { phone.Quit(); }
+	}
+
+	static void TapScreen()
+	{
+		Engine.Touch(0, new Vector2(360, 640), TouchPhase.Began);
+		Engine.Step();
+		Engine.Touch(0, new Vector2(360, 640), TouchPhase.Ended);
+		Engine.Step();
+	}
+
+	// the tutorial's first steps: its start button, stage 1 on the globe, a touch for each of the stage box's hints, begin
+	static void FirstRun(Phone phone)
+	{
+		Game.Tap(phone, "otherui/teach_guide/box/btn_0");
+		Assert.Null(phone.Touch("menurole/background/enter"));
+		Game.Wait(phone, () => UIManager.Instance.mIntroTxt.text == "选择关卡");
+		Assert.Null(phone.Touch("World/1/stage1"));
+		Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
+		while (UIManager.Instance.mIntroTxt.text != "我们开始下一段旅途吧")
+		{
+			Assert.Null(phone.Touch("otherui/game_stage/stage_box/background"));
+			Engine.Run(1);
+		}
+		Assert.Null(phone.Touch("otherui/game_stage/stage_box/begin"));
+		Game.Wait(phone, () => Player.Instance.IsActive() && LoadingScene.Instance().mInstUI == null);
+	}
+
+	// the player's part in the first run, as the screen shows it: the swipe a lesson shows, a tap on a hint, away from the
+	// lane the superman lights for his rush, taps while he holds the role, back to the middle lane after him
+	static void Learn(Phone phone, Player p)
+	{
+		if (Phone.Find("ingame_main/qte") != null)
+		{
+			string d = Game.Label("ingame_main/qte/description");
+			Assert.Null(phone.Swipe(d.Contains("上") ? "up" : d.Contains("下") ? "down" : d.Contains("左") ? "left" : "right"));
+		}
+		else if (p.isPause && Phone.Find("otherui/introduce/box") != null) TapScreen();
+		else if (p.mIsCatchByBoss)
+		{
+			down = !down;
+			Engine.Touch(0, new Vector2(360, 640), down ? TouchPhase.Began : TouchPhase.Ended);
+		}
+		else if (!p.isPause && User.Instance.GetBossTutorial() == 1)
+		{
+			int away = p.GetCurLane();
+			foreach (GameObject w in GameObject.FindObjectsOfType<GameObject>())
+				if (w.name == "warning(Clone)" && Mathf.Abs(w.transform.position.x - p.GetCurLane() * p.GetLaneWidth()) < 1)
+					away = p.GetCurLane() <= 0 ? 1 : 0;
+			if (p.mBoss == null) away = 0;
+			if (away != p.GetCurLane()) Assert.Null(phone.Swipe(away > p.GetCurLane() ? "right" : "left"));
+		}
+	}
+
+	[Fact]
+	public void TheTutorialsFirstRunTeachesTheSwipesAndTheSupermanAndLeadsOnToTheTrophies()
+	{
+		Phone phone = Game.Start();
+		try
+		{
+			FirstRun(phone);
+			Player p = Player.Instance;
+			Assert.Equal(1, StageManager.Instance.GetPhase());
+			Game.Wait(phone, () => { Learn(phone, p); return Phone.Find("game_result/restart") != null; }, 150);
+			Assert.Equal(8, User.Instance.GetTeachStep());
+			Assert.Equal(1, User.Instance.GetBossTutorial());
+			Assert.Equal(4, User.Instance.GetStagePhase(1));
+			Assert.Equal(CommonType.TaskState.Finished, User.Instance.GetTrophys()[0].state);
+
+			// on to the trophies: back from the stage choice (its first touch only ends the press that began the run)
+			Engine.Run(10);
+			Game.Tap(phone, "game_result/restart");
+			Game.Wait(phone, () => UIManager.Instance.mIntroTxt.text == "返回主界面");
+			Assert.Null(phone.Touch("otherui/game_stage/back_btn"));
+			Assert.Null(phone.Touch("otherui/game_stage/back_btn"));
+			Game.Wait(phone, () => UIManager.Instance.mIntroTxt.text == "领取奖励");
+			Assert.NotNull(Phone.Find("mainmenu/menu_btn/trophy_down_but"));
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void TheFirstRunsLessonsWaitForTheRightSwipeAndComeOnlyInTheTutorial()
+	{
+		Phone phone = Game.Start();
+		try
+		{
+			FirstRun(phone);
+			Player p = Player.Instance;
+			Game.Wait(phone, () => Phone.Find("ingame_main/qte") != null, 10);
+			Assert.Equal("向上滑动跳跃", Game.Label("ingame_main/qte/description"));
+			float z = p.transform.position.z;
+			Assert.Null(phone.Swipe("down"));
+			Engine.Run(1);
+			Assert.True(p.isPause);
+			Assert.Equal(z, p.transform.position.z);
+			Assert.Null(phone.Swipe("up"));
+			Assert.False(p.isPause);
+			Assert.True(p.IsInAir());
+			Assert.Null(Phone.Find("ingame_main/qte"));
+		}
+		finally { phone.Quit(); }
+
+		// the tutorial skipped: stage 1 runs on past the lessons and the hint that calls the superman
+		phone = Menu();
+		try
+		{
+			Game.Tap(phone, "menurole/background/enter");
+			Game.Wait(phone, () => Phone.Find("World/1/stage1") != null);
+			Assert.Null(phone.Touch("World/1/stage1"));
+			Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
+			Game.Tap(phone, "otherui/game_stage/stage_box/begin");
+			Player p = Player.Instance;
+			Game.Wait(phone, () => p.IsActive() && !p.isPause && LoadingScene.Instance().mInstUI == null);
+			Game.Wait(phone, () =>
+			{
+				Assert.False(p.isPause);
+				Assert.Null(Phone.Find("ingame_main/qte"));
+				return p.transform.position.z > 150;
+			}, 30);
+			Assert.Equal("map1_region1", RegionManager.Instance.GetRegion(1).name);
+			Assert.Null(p.mBoss);
 		}
 		finally { phone.Quit(); }
 	}
