@@ -1,9 +1,11 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The robot boss of stage 6 (Superman's fight is in RunTests), its signal tower's click QTE; the change-map power-up; the
-// tutorial's stage choice and first run (steps 1-7, its swipe lessons and hints, the superman's tutorial).
+// tutorial's stage choice and first run (steps 1-7, its swipe lessons and hints, the superman's tutorial); the campaign
+// score sent after a run.
 public class BossTests
 {
 	// the main menu of a first start, the tutorial prompt skipped
@@ -85,6 +87,7 @@ public class BossTests
 		try
 		{
 			Player p = RobotStage(phone);
+			UnityEngine.Random.seed = 1;   // this fight's dice give the magnet after his first beat
 			bool magnet = false;
 			Game.Wait(phone, () =>
 			{
@@ -103,7 +106,7 @@ public class BossTests
 		finally { phone.Quit(); }
 	}
 
-	// the robot's big attack after his first beat is the signal tower or the magnet; this fight's dice give the tower
+	// the robot's big attack after his first beat is the signal tower or the magnet: this fight's dice give the tower
 	static Player TowerFight(Phone phone, bool tap)
 	{
 		Player p = RobotStage(phone);
@@ -241,6 +244,7 @@ public class BossTests
 			Assert.Equal(1, User.Instance.GetBossTutorial());
 			Assert.Equal(4, User.Instance.GetStagePhase(1));
 			Assert.Equal(CommonType.TaskState.Finished, User.Instance.GetTrophys()[0].state);
+			Assert.DoesNotContain("20017 0", phone.Server.Log);   // the tutorial's runs count for no campaign
 
 			// on to the trophies: back from the stage choice (its first touch only ends the press that began the run)
 			Engine.Run(10);
@@ -295,6 +299,66 @@ public class BossTests
 			}, 30);
 			Assert.Equal("map1_region1", RegionManager.Instance.GetRegion(1).name);
 			Assert.Null(p.mBoss);
+		}
+		finally { phone.Quit(); }
+	}
+
+	static Player StageOne(Phone phone)
+	{
+		Game.Tap(phone, "menurole/background/enter");
+		Game.Wait(phone, () => Phone.Find("World/1/stage1") != null);
+		Assert.Null(phone.Touch("World/1/stage1"));
+		Game.Wait(phone, () => Phone.Find("otherui/game_stage/stage_box/begin") != null);
+		Game.Tap(phone, "otherui/game_stage/stage_box/begin");
+		Player p = Player.Instance;
+		Game.Wait(phone, () => p.IsActive() && !p.isPause && LoadingScene.Instance().mInstUI == null);
+		return p;
+	}
+
+	// ends the run from the pause screen; the result screen shows
+	static void EndRun(Phone phone)
+	{
+		Game.Tap(phone, "ingame_main/pause");
+		Game.Tap(phone, "otherui/ingame_pause/main_btn");
+		Game.Wait(phone, () => Phone.Find("game_result/restart") != null);
+	}
+
+	// the operator's campaign "跑酷高手" counts the score of a run (type 9): the result screen sends the run's score (20017)
+	[Fact]
+	public void ARunsScoreGoesToTheOpenCampaignWhenTheResultShows()
+	{
+		// a fresh process: Active is a plain singleton whose statics outlive the engine's reset (a test that quit mid-run
+		// leaves it waiting for the run's end)
+		typeof(Active).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(Active).GetField("startGame", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		Phone phone = Menu();
+		try
+		{
+			GameServer.Campaign c = phone.Server.Campaigns[0];
+			Assert.Equal(9, c.EventType);
+			Player p = StageOne(phone);
+			Engine.Run(10);
+			Assert.DoesNotContain("20017 0", phone.Server.Log);
+			EndRun(phone);
+			Game.Wait(phone, () => phone.Server.Log.Contains("20017 0"));
+			Assert.True(p.GetCurScore() > 0);
+			Assert.Equal(p.GetCurScore(), phone.Server.Accounts[0].CampaignScores[c.Id]);
+
+			// the operator closes it (20024): the next start learns of no campaign, and a run sends nothing
+			new OtherPlayer(phone.Server, "运营").Result(20024, "param0", c.Id.ToString(), "param1", c.Name, "param2", c.Content, "param3", c.Reward,
+				"param4", "9", "param5", "0", "param6", "0", "param7", c.DateStart, "param8", c.DateEnd, "param9", "0");
+		}
+		finally { phone.Quit(); }
+		phone = Game.Boot(phone.Root);
+		try
+		{
+			Game.Wait(phone, () => phone.Server.Log.Contains("20015 0"));
+			Player p = StageOne(phone);
+			Engine.Run(20);
+			EndRun(phone);
+			Engine.Run(5);
+			Assert.True(p.GetCurScore() > phone.Server.Accounts[0].CampaignScores[phone.Server.Campaigns[0].Id], "a better run");
+			Assert.DoesNotContain(phone.Server.Log, l => l.StartsWith("20017"));
 		}
 		finally { phone.Quit(); }
 	}
