@@ -1,5 +1,5 @@
 // Stands in for Unity's physics, plainly: box and sphere colliders at their transforms, trigger/collision messages
-// for overlapping pairs, raycasts and linecasts against the same shapes; Rigidbody keeps state; no 2D colliders.
+// for overlapping pairs, raycasts and linecasts against the same shapes; Rigidbody keeps state; 2D: circles found at a point.
 // Pair rule (lenient, because the rebuilt prefabs do not carry the rigidbodies the real ones had): every overlapping pair
 // of enabled colliders on active objects gets messages, except two colliders on the same object or the same Rigidbody;
 // a pair with a trigger gets OnTriggerEnter/Exit, any other pair OnCollisionEnter/Exit. A pair that ends because a
@@ -275,13 +275,44 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end) { RaycastHit h; return Linecast(start, end, out h, DefaultRaycastLayers); }
 	}
 
-	public class Collider2D : Behaviour { }
+	// 2D: colliders on active objects are tested where they are (x, y of the world); gravity is kept as state
+	public class Collider2D : Behaviour
+	{
+		internal virtual bool OverlapPoint(Vector2 p) { return false; }
+	}
+
+	public class CircleCollider2D : Collider2D
+	{
+		[SerializeField] float m_Radius = 0.5f;
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+		internal override bool OverlapPoint(Vector2 p)
+		{
+			Vector3 c = transform.position, s = transform.lossyScale;
+			float r = m_Radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
+			return (p - new Vector2(c.x, c.y)).sqrMagnitude <= r * r;
+		}
+	}
+
 	public static class Physics2D
 	{
 		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-		// the game has no 2D colliders
-		public static Collider2D OverlapPoint(Vector2 point) { return null; }
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return null; }
+		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, Physics.DefaultRaycastLayers); }
+		// the latest made of the colliders there
+		public static Collider2D OverlapPoint(Vector2 point, int layerMask)
+		{
+			List<GameObject> objs = Engine.SceneObjects();
+			for (int i = objs.Count - 1; i >= 0; i--)
+			{
+				GameObject go = objs[i];
+				if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+				foreach (Component c in go.m_Components)
+				{
+					Collider2D col = c as Collider2D;
+					if ((object)col != null && !col.m_Destroyed && col.m_Enabled && col.OverlapPoint(point)) return col;
+				}
+			}
+			return null;
+		}
 	}
 
 	public struct LayerMask
