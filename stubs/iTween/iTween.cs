@@ -308,6 +308,7 @@ public class iTween : MonoBehaviour
 		{
 			if (loopType == LoopType.pingPong) reverse = !reverse;
 			runningTime = 0f;
+			CallBack("oncomplete");   // each round of a looping tween (Player.FlickerPlayer counts the rounds)
 		}
 	}
 
