@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // The mini-games that a power-up on the track starts (GameManager.StartMiniGame): ClickBubble, FlappyBird, TouchLeaf,
-// Falling. Stage 2's first run plays map 2, whose regions carry them.
+// Falling. Stage 3 plays map 1 with FlappyBird's power-up and then a cliff's edge (Falling); stage 4 map 2 with
+// ClickBubble's power-up (the left lane of its second region) and then TouchLeaf's.
 public class MiniGameTests
 {
 	// the main menu of a first start, the tutorial prompt skipped
@@ -104,6 +105,55 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void ClickBubbleRunsOutOfTimeOnTheWallClockWithoutThePrize()
+	{
+		Phone phone = Menu();
+		try
+		{
+			StartStage(phone, 4, "map2_start");
+			RunTo(phone, 120);
+			Assert.Null(phone.Swipe("left"));
+			Game.Wait(phone, () => GameManager.Instance.IsInMiniGame());
+			TouchAt(NGUITools.FindCameraForLayer(LayerMask.NameToLayer("bubble")), Bubble(true));
+			Assert.Equal("1", Game.Label("otherui/click_bubble/Label2"));
+
+			// the six bars of the time run down in some 10 seconds of the device's clock
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			phone.Wait(8);
+			Assert.True(GameManager.Instance.IsInMiniGame());
+			for (int i = 0; i < 40 && GameManager.Instance.IsInMiniGame(); i++) phone.Wait(0.2f);
+			Assert.False(GameManager.Instance.IsInMiniGame());
+			Assert.InRange(clock.Elapsed.TotalSeconds, 9, 13);
+			Assert.Null(Phone.Find("otherui/click_bubble"));
+			Assert.DoesNotContain(Player.Instance.mEquips, e => e is EngineOil);
+			Assert.Empty(Object.FindObjectsOfType<CircleCollider2D>());
+			float z = Player.Instance.transform.position.z;
+			Engine.Run(1);
+			Assert.True(Player.Instance.transform.position.z > z + 10);
+		}
+		finally { phone.Quit(); }
+	}
+
+	// the height of the sky (floor 14, ceiling 25) nearest to the role's where its body (0.5 to 1.5 above it, held
+	// within -0.3 to +0.8 by the taps) keeps clear of the missiles it is about to pass
+	static float FlightHeight()
+	{
+		Vector3 p = Player.Instance.transform.position;
+		List<Vector2> no = new List<Vector2>();
+		foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+		{
+			Bounds b = c.bounds;
+			if (c.name == "body" && c.gameObject.layer == LayerMask.NameToLayer("obstacle") && b.max.z > p.z - 0.6f && b.min.z < p.z + 1.5f)
+				no.Add(new Vector2(b.min.y - 2.3f, b.max.y - 0.2f));
+		}
+		List<float> heights = new List<float> { Mathf.Clamp(p.y, 16, 22) };
+		foreach (Vector2 n in no) { heights.Add(n.x); heights.Add(n.y); }
+		heights.RemoveAll(h => h < 14.8f || h > 23.5f || no.Exists(n => h > n.x + 0.01f && h < n.y - 0.01f));
+		heights.Sort((a, b) => Mathf.Abs(a - p.y).CompareTo(Mathf.Abs(b - p.y)));
+		return heights.Count > 0 ? heights[0] : 19;
+	}
+
+	[Fact]
 	public void FlappyBirdFliesThroughTheMissilesWhileTappedAndEndsWithoutItsPrizeOnACrash()
 	{
 		Phone phone = Menu();
@@ -114,33 +164,34 @@ public class MiniGameTests
 			Assert.IsType<FlappyBird>(GameManager.Instance.MiniGame);
 			Player p = Player.Instance;
 
-			// high in the sky the role hovers, the hand shows where to tap; the first tap starts the flight
+			// high in the sky the role hovers, the hand shows where to tap; a tap starts the flight and lifts the role
 			Game.Wait(phone, () => UIManager.Instance.mIntroduce.activeSelf, 5);
-			Assert.True(p.transform.position.y > 14 && p.transform.position.y < 25);
-			float z = p.transform.position.z;
+			float y = p.transform.position.y, z = p.transform.position.z;
+			Assert.True(y > 14 && y < 25);
 			TouchAt(Camera.main, p.transform.position);
-			Engine.Run(0.5f);
+			Engine.Run(0.1f);
+			Assert.True(p.transform.position.y > y);
+			Engine.Run(0.4f);
 			Assert.False(UIManager.Instance.mIntroduce.activeSelf);
 			Assert.True(p.transform.position.z > z);
 
-			// a tap whenever the role sinks below 19 keeps it flying; passing missiles scores
+			// a tap whenever the role sinks below the height it keeps clear of the missiles ahead keeps it flying, passing
+			// missiles (10, 20, ... points) and coins, until it hits one (or, no longer tapped, the floor of the sky)
 			int score = p.GetCurScore();
 			bool down = false;
-			Game.Wait(phone, () =>
+			Engine.RunUntil(() =>
 			{
-				if (down || p.transform.position.y < 19)
+				if (down || p.transform.position.y < FlightHeight())
 				{
 					down = !down;
 					Engine.Touch(0, new Vector2(360, 640), down ? TouchPhase.Began : TouchPhase.Ended);
 				}
-				return p.GetCurScore() >= score + 30 || !GameManager.Instance.IsInMiniGame();
+				return !GameManager.Instance.IsInMiniGame();
 			}, 10);
-			Assert.True(GameManager.Instance.IsInMiniGame());
-
-			// no more taps: it drops to the floor of the sky and crashes; no prize, the role runs on from the ground
-			score = p.GetCurScore();
 			Game.Wait(phone, () => !GameManager.Instance.IsInMiniGame(), 5);
-			Assert.True(p.GetCurScore() < score + 1000);
+
+			// the crash ends it without its prize (1000 for 30 seconds in the air); the role runs on from the ground
+			Assert.InRange(p.GetCurScore(), score + 10, score + 999);
 			z = p.transform.position.z;
 			Engine.Run(3);
 			Assert.True(p.IsActive());
@@ -255,6 +306,102 @@ public class MiniGameTests
 			Engine.Run(2);
 			Assert.True(p.transform.position.z > z + 20);
 			Assert.Equal("land63_3", RegionManager.Instance.GetRegion(1).name);
+		}
+		finally { phone.Quit(); }
+	}
+
+	// stage 3 past FlappyBird's power-up (the role goes round it by the left lane) to the cliff's edge: Falling begins
+	static Phone Cliff()
+	{
+		Phone phone = Menu();
+		StartStage(phone, 3, "map1_start");
+		RunTo(phone, 130);
+		Assert.Null(phone.Swipe("left"));
+		RunTo(phone, 160);
+		Assert.Null(phone.Swipe("right"));
+		Game.Wait(phone, () => GameManager.Instance.IsInMiniGame(), 30);
+		Assert.IsType<Falling>(GameManager.Instance.MiniGame);
+		return phone;
+	}
+
+	// the obstacles of the fall cubes coming up at the role (below it, or not yet past its body), nearest first
+	static List<Collider> ObstaclesBelow(float within)
+	{
+		Vector3 p = Player.Instance.transform.position;
+		List<Collider> l = new List<Collider>();
+		foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+		{
+			Vector3 o = c.bounds.center;
+			if (c.gameObject.layer == LayerMask.NameToLayer("obstacle") && Mathf.Abs(o.z - p.z) < 2 && o.y < p.y + 3 && o.y > p.y - within)
+				l.Add(c);
+		}
+		l.Sort((a, b) => b.bounds.center.y.CompareTo(a.bounds.center.y));
+		return l;
+	}
+
+	[Fact]
+	public void FallingDropsTheRoleDownTheCliffPastTheObstaclesItTiltsAwayFrom()
+	{
+		Phone phone = Cliff();
+		try
+		{
+			Player p = Player.Instance;
+			float hp = p.mHealth;
+			int coins = p.GetCurCoin();
+
+			// the user tilts the phone away from an obstacle coming up below the role, and back when none is near
+			Game.Wait(phone, () =>
+			{
+				float tilt = 0;
+				foreach (Collider c in ObstaclesBelow(8))
+				{
+					float dx = c.bounds.center.x - p.transform.position.x;
+					if (Mathf.Abs(dx) < 2f) { tilt = dx > 0 ? -0.2f : 0.2f; break; }
+				}
+				Engine.Acceleration = new Vector3(tilt, 0, -1);
+				return !GameManager.Instance.IsInMiniGame();
+			}, 30);
+			Engine.Acceleration = new Vector3(0, 0, -1);
+			Assert.Equal(hp, p.mHealth);
+			Assert.True(p.GetCurCoin() > coins);
+
+			// down at the foot of the cliff the role runs on
+			float z = p.transform.position.z;
+			Engine.Run(2);
+			Assert.True(p.transform.position.y < -110);
+			Assert.True(p.transform.position.z > z + 20);
+			Assert.NotEqual("map1_cliff", RegionManager.Instance.GetRegion(1).name);
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void FallingIntoAnObstacleCostsHealthAndWithNoneLeftEndsTheRun()
+	{
+		Phone phone = Cliff();
+		try
+		{
+			// tilting towards the obstacles below, the role falls into them: each hit costs 70 health
+			Player p = Player.Instance;
+			float hp = p.mHealth;
+			System.Func<bool> into = () =>
+			{
+				List<Collider> below = ObstaclesBelow(15);
+				Engine.Acceleration = new Vector3(below.Count == 0 ? 0 : Mathf.Clamp(below[0].bounds.center.x - p.transform.position.x, -0.2f, 0.2f), 0, -1);
+				return false;
+			};
+			Game.Wait(phone, () => into() || p.mHealth < hp, 20);
+			Assert.Equal(hp - Player.COLLIDE_SUB_HP, p.mHealth, 2);
+			Assert.True(GameManager.Instance.IsInMiniGame());
+
+			// one more hit is more than is left: the fall stops, the continue box counts down, then the result screen
+			Game.Wait(phone, () => into() || p.mHealth == 0, 20);
+			Engine.Acceleration = new Vector3(0, 0, -1);
+			float y = p.transform.position.y;
+			Game.Wait(phone, () => Phone.Find("otherui/continue_box") != null, 5);
+			Game.Wait(phone, () => Phone.Find("game_result/restart") != null, 10);
+			Assert.False(GameManager.Instance.IsInMiniGame());
+			Assert.Equal(y, p.transform.position.y);
 		}
 		finally { phone.Quit(); }
 	}

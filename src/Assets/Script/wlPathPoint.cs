@@ -96,8 +96,8 @@ public class wlPathPoint : MonoBehaviour
             {
                 yaw = Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
             }
-            float pitch = dir.magnitude > 0.0001f ? -Mathf.Atan2(dir.y, flat) * Mathf.Rad2Deg : 0;
-            mRotations[k] = Quaternion.Euler(pitch, yaw, 0);
+            // 只有水平朝向: 角色在坡上和悬崖里保持直立(Falling在角色的坐标系里把方块摆在它下面, 摄像机从上往下看)
+            mRotations[k] = Quaternion.Euler(0, yaw, 0);
         }
         mLength = mDistances[count - 1];
         mHeight = cps[0].y - cps[n - 1].y;
