@@ -1,31 +1,8 @@
-using System.Collections.Generic;
-
 #region 宝箱表 ---------------------------------------------------------
 /// <summary>
 /// 免费宝箱
 /// </summary>
-public class DataChestFree : wlDataObject
+public class DataChestFree : DataChestBase
 {
-    public List<Chest> mList;
-
-    public DataChestFree()
-    {
-        mList = new List<Chest>();
-    }
-
-    public override void InitFromStringTable(string[][] t)
-    {
-        for (int i = 1; i < t.Length; i++)
-        {
-            if (t[i][0] == string.Empty)
-            {
-                continue;
-            }
-
-            Chest data = new Chest();
-            data.InitFromTable(t[i]);
-            mList.Add(data);
-        }
-    }
 };
 #endregion ------------------------------------------------------------
