@@ -636,17 +636,22 @@ namespace GameServer
 			b.Int(open.Count);
 			foreach (Campaign c in open)
 			{
-				b.Int(c.Id);
-				b.Str(c.Name);
-				b.Str(c.Content);
-				b.Str(c.Reward);
-				b.Int(c.EventType);
-				b.Int(c.Param1);
-				b.Int(c.Param2);
-				b.Str(c.DateStart);
-				b.Str(c.DateEnd);
+				WriteCampaign(b, c);
 			}
 			return 0;
+		}
+
+		static void WriteCampaign(Body b, Campaign c)
+		{
+			b.Int(c.Id);
+			b.Str(c.Name);
+			b.Str(c.Content);
+			b.Str(c.Reward);
+			b.Int(c.EventType);
+			b.Int(c.Param1);
+			b.Int(c.Param2);
+			b.Str(c.DateStart);
+			b.Str(c.DateEnd);
 		}
 
 		// 20016: the player's rank (0: none) and score, and the top 10
@@ -698,15 +703,7 @@ namespace GameServer
 			Campaign c = Campaigns.Find(x => x.Id == id);
 			b.Int(c != null ? 0 : 1);
 			c = c ?? new Campaign { Name = "", Content = "", Reward = "", DateStart = "", DateEnd = "" };
-			b.Int(c.Id);
-			b.Str(c.Name);
-			b.Str(c.Content);
-			b.Str(c.Reward);
-			b.Int(c.EventType);
-			b.Int(c.Param1);
-			b.Int(c.Param2);
-			b.Str(c.DateStart);
-			b.Str(c.DateEnd);
+			WriteCampaign(b, c);
 			b.Int(c.State);
 			return 0;
 		}
