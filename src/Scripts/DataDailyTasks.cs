@@ -13,16 +13,6 @@ public class DataDailyTasks : wlDataObject
         mList = new List<Task>();
     }
 
-    public override string ToString()
-    {
-        string str = string.Empty;
-        for (int i = 0; i < mList.Count; i++)
-        {
-            str += mList[i].ToString() + "\n";
-        }
-        return str;
-    }
-
     public Task Get(string id)
     {
         return mList.Find(c => (c.id == id));
