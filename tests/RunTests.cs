@@ -342,6 +342,25 @@ public class RunTests
 	}
 
 	[Fact]
+	public void TheHuntsOfTheDayAreCountedAfreshOnceOnANewDay()
+	{
+		Phone phone = Menu();
+		string root = phone.Root;
+		User.Instance.lastDate = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+		User.Instance.findPreciousTimes = 2;
+		phone.Quit();
+
+		// the next day's login starts the day's hunts again; a hunt that day stays counted through another login
+		phone = Game.Boot(root);
+		Assert.Equal(0, User.Instance.findPreciousTimes);
+		User.Instance.findPreciousTimes = 1;
+		phone.Quit();
+		phone = Game.Boot(root);
+		try { Assert.Equal(1, User.Instance.findPreciousTimes); }
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
 	public void OnlyUnlockedStagesAreChosenAndALockedOneIsBoughtWithDiamonds()
 	{
 		Phone phone = Menu();

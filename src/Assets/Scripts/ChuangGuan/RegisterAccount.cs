@@ -316,6 +316,7 @@ public class RegisterAccount : MonoBehaviour
             {
                 User.Instance.challengeSum = 5;
                 User.Instance.findPreciousTimes = 0;
+                User.Instance.lastDate = serverTime;
             }
             else
             {
