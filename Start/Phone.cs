@@ -66,7 +66,8 @@ public class Phone
 
 	public static bool MenuUp()
 	{
-		return GameObject.Find("uiloading") == null && (Find("otherui/set_name") != null || Find("otherui/qiandao") != null || Find("mainmenu") != null);
+		return GameObject.Find("uiloading") == null && (Find("otherui/set_name") != null || Find("otherui/qiandao") != null || Find("mainmenu") != null
+			|| Find("otherui/exchange_fail") != null);   // an offline start: the network failure's message, then the main menu
 	}
 
 	// The user leaves the game: the scene closes (the game saves in OnDestroy), then the server stops.
@@ -79,10 +80,24 @@ public class Phone
 
 	// ---------- the touch screen's part ----------
 
+	// A step "name#n" is the n-th active one of same-named siblings (rows of a list), e.g. "grid/cell(Clone)#2".
 	public static GameObject Find(string path)
 	{
-		GameObject go = GameObject.Find(path);
-		if (go == null) go = GameObject.Find("1280_720(Clone)/" + path);
+		string[] steps = path.Split('/');
+		int i = Array.FindIndex(steps, s => s.Contains('#'));
+		string head = i < 0 ? path : string.Join("/", steps, 0, i);
+		GameObject go = GameObject.Find(head);
+		if (go == null) go = GameObject.Find("1280_720(Clone)/" + head);
+		for (; go != null && i >= 0 && i < steps.Length; i++)
+		{
+			string[] nameAt = steps[i].Split('#');
+			int n = 1;
+			if (nameAt.Length > 1) int.TryParse(nameAt[1], out n);
+			GameObject row = null;
+			foreach (Transform c in go.transform)
+				if (c.name == nameAt[0] && c.gameObject.activeInHierarchy && --n == 0) { row = c.gameObject; break; }
+			go = row;
+		}
 		return go;
 	}
 
@@ -153,6 +168,12 @@ public class Phone
 		return null;
 	}
 
+	// The phone held tilted: x from -1 (left) to 1 (right), as Input.acceleration.x gives it; 0 holds it level.
+	public void Tilt(float x)
+	{
+		Engine.Acceleration = new Vector3(x, 0f, -(float)Math.Sqrt(1 - x * x));
+	}
+
 	// The user switches to another app and comes back.
 	public void Pause()
 	{
@@ -182,7 +203,7 @@ public class Phone
 		GameObject go = Find(path);
 		if (go == null) return "no such object on screen: " + path;
 		StringBuilder sb = new StringBuilder();
-		Show(go.transform, go.name, sb);
+		Show(go.transform, path.Substring(path.LastIndexOf('/') + 1), sb);
 		return sb.ToString().TrimEnd('\n');
 	}
 

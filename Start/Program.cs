@@ -11,7 +11,7 @@ public static class Program
 		phone.Install();
 		phone.Print = Console.WriteLine;
 		if (!phone.Boot()) Console.WriteLine("(the main menu did not come up)");
-		Console.WriteLine("> tap PATH | touch PATH | type PATH TEXT | swipe up|down|left|right | key NAME | pause | wait SECONDS | show PATH | quit");
+		Console.WriteLine("> tap PATH | touch PATH | type PATH TEXT | swipe up|down|left|right | tilt X | key NAME | pause | wait SECONDS | show PATH | quit");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -27,9 +27,12 @@ public static class Program
 				case "pause": phone.Pause(); break;
 				case "swipe": answer = phone.Swipe(w.Length > 1 ? w[1] : ""); break;
 				case "wait":
-					float s;
-					if (w.Length > 1 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out s)) phone.Wait(s);
+					if (Number(w, out float s)) phone.Wait(s);
 					else answer = "wait SECONDS";
+					break;
+				case "tilt":
+					if (Number(w, out float x) && Math.Abs(x) <= 1) phone.Tilt(x);
+					else answer = "tilt X (-1 left to 1 right)";
 					break;
 				case "show": answer = rest != null ? phone.Show(rest) : "show PATH"; break;
 				case "quit": phone.Quit(); return 0;
@@ -40,5 +43,11 @@ public static class Program
 		}
 		phone.Quit();
 		return 0;
+	}
+
+	static bool Number(string[] w, out float value)
+	{
+		value = 0;
+		return w.Length > 1 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 	}
 }

@@ -77,7 +77,7 @@ public class EconomyTests
 			Game.Tap(phone, Cash + "question1/question_but");
 			Assert.Equal("是否花费2元购买20钻石？", Game.Label("otherui/buy_props/sub_bg/message"));
 			Confirm(phone);
-			Assert.Contains(Engine.DeviceCalls, c => c.StartsWith("StartActivity0 ") && c.EndsWith(" 20钻石"));
+			Assert.Contains(Engine.DeviceCalls, c => c == "StartActivity0 30000800001 20钻石");
 			Message(phone, "充值失败！");
 			Assert.Equal(0, User.Instance.GetCash());
 			Assert.Empty(Player(phone).PayRecords);

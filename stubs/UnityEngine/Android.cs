@@ -26,7 +26,11 @@ namespace UnityEngine
 					// the carrier's quit dialog: the user asked to quit, so yes
 					Engine.UnitySendMessage("GameManager", "QuitGameByYDCallBack", "yes");
 					break;
-				// SetUnityProvider, MoreGame, sendNotification, receiveEnergyChange: taken, recorded, nothing else
+				case "SetUnityProvider":
+					// the SIM's carrier, as PayManager.SetProvider reads it
+					Engine.UnitySendMessage("GameManager", "SetProvider", Engine.Carrier);
+					break;
+				// MoreGame, sendNotification, receiveEnergyChange: taken, recorded, nothing else
 			}
 		}
 		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }

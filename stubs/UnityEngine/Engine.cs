@@ -15,6 +15,8 @@ namespace UnityEngine
 		public static event Action<LogType, string> Log;
 		// The device's answer to a payment ("no" unless a test sets it; Reset sets it back to "no").
 		public static string PayAnswer = "no";
+		// The SIM's carrier, as the activity answers SetUnityProvider ("1" unless a test sets another; Reset sets it back).
+		public static string Carrier = "1";
 		// Set by Application.Quit.
 		public static bool QuitRequested;
 		// Calls the game made to the Android activity ("Method arg1 arg2 ..."), and URLs passed to Application.OpenURL.
@@ -44,6 +46,7 @@ namespace UnityEngine
 			Time.Reset(); Random.Reset(); Input.Reset(); Resources.Reset(); PlayerPrefs.Reset();
 			s_Playing = false;
 			PayAnswer = "no";
+			Carrier = "1";
 			QuitRequested = false;
 			DeviceCalls.Clear(); OpenedURLs.Clear();
 		}
