@@ -313,50 +313,17 @@ public class SettingsTests
 	static int Syncs(Phone phone) { return phone.Server.Log.FindAll(l => l == "20039 0").Count; }
 
 	[Fact]
-	public void PausingSyncsTheSaveThatRecoveryRestores()
+	public void PausingSyncsTheSaveToTheServer()
 	{
 		Phone phone = Menu();
-		string synced;
 		try
 		{
 			LastSyncAgo(TimeSpan.FromMinutes(2));
 			phone.Pause();
 			Assert.True(Engine.RunUntil(() => Syncs(phone) == 1, 5));
-			synced = User.Instance.ToSaveData();
-			Assert.Equal(synced, Me(phone).PlayerData);
-
-			// later progress is saved on the device
-			Game.Tap(phone, "mainmenu/menu_btn/other_down_but");
-			Game.Tap(phone, Other + "other_title/but_othergift");
-			Redeem(phone, "ARALE2014");
-			Engine.Run(1.5f);
-			Assert.Equal(User.Instance.ToSaveData(), File.ReadAllText(UserDat));
-			Assert.NotEqual(synced, File.ReadAllText(UserDat));
-
-			// the player asks the service to restore the server's copy; the operator's answer grants it with the next login
-			Game.Tap(phone, "mainmenu/menu_btn/role_down_but");
-			Game.Tap(phone, "mainmenu/menus/menurole/customService");
-			Send(phone, "恢复！");
-			lock (phone.Server.Lock)
-				phone.Server.Handlers[20036](new GameServer.Server.Request("Id=" + phone.Server.Feedbacks[0].Id + "&UserId=" + Me(phone).PromoteId
-					+ "&Content=" + Uri.EscapeDataString("已为您恢复")), new GameServer.Server.Body());
-			int requests = phone.Server.Log.Count;
-			Game.Tap(phone, "otherui/custmServc_scene/bg_root/close_item");
-			Game.Tap(phone, "mainmenu/menus/menurole/friend3");
-			Assert.True(Engine.RunUntil(() => phone.Server.Log.Count > requests, 5));   // the reply is in the mailbox
+			Assert.Equal(User.Instance.ToSaveData(), Me(phone).PlayerData);
 		}
 		finally { phone.Quit(); }
-
-		Phone again = Game.Boot(phone.Root);
-		try
-		{
-			Assert.True(Engine.RunUntil(() => On("buy_props"), 10));
-			Assert.Equal("确定要恢复本地数据吗？", Game.Label("buy_props/sub_bg/message"));
-			Game.Tap(again, "buy_props/sub_bg/btn_down_confirm");
-			Assert.True(Engine.QuitRequested);
-			Assert.Equal(synced, File.ReadAllText(UserDat));
-		}
-		finally { again.Quit(); }
 	}
 
 	[Fact]

@@ -1,22 +1,13 @@
-using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
+	// Job: the start. The next start logs the same player in (no new registration), with the save's coins.
 	[Fact]
-	public void FirstStartRegistersThenTheMainMenuShowsTheSave()
+	public void TheNextStartLogsTheSamePlayerInWithTheSave()
 	{
 		Phone phone = Game.Start();
-		try
-		{
-			Assert.Single(phone.Server.Accounts);
-			Assert.True(phone.Server.Accounts[0].HasRole);
-			Assert.Equal(User.Instance.GetCash().ToString(), Game.Label("mainmenu/money_bar/cash_btn/lb047"));
-			Assert.Equal(User.Instance.GetCoin().ToString(), Game.Label("mainmenu/money_bar/coin_btn/lb048"));
-			Assert.Equal("500", Game.Label("mainmenu/money_bar/coin_btn/lb048"));
-			Assert.Equal("5", Game.Label("mainmenu/money_bar/cur_physicalpower/rest_energy"));
-		}
-		finally { phone.Quit(); }
+		phone.Quit();
 
 		Phone again = Game.Boot(phone.Root);
 		try

@@ -44,9 +44,4 @@ public class Chest
         User.Instance.SetChestRecord(chestid, User.Instance.GetChestRecord(chestid) + 1);
         User.Instance.Save();
     }
-
-    public override string ToString()
-    {
-        return string.Format("[Chest] {0}  {1}  {2}  {3}  {4} ", id, subid, name, num, weight);
-    }
 }

@@ -13,16 +13,6 @@ public class DataBoss : wlDataObject
         mList = new List<Boss>();
     }
 
-    public override string ToString()
-    {
-        string str = string.Empty;
-        for (int i = 0; i < mList.Count; i++)
-        {
-            str += mList[i].ToString() + "\n";
-        }
-        return str;
-    }
-
     public Boss Get(string id)
     {
         return mList.Find(c => (c.id == id));
@@ -59,11 +49,6 @@ public class DataBoss : wlDataObject
         public Boss()
         {
 
-        }
-
-        public override string ToString()
-        {
-            return string.Format("[Boss] {0}  {1}  {2}  ", id, name, soundDead);
         }
     };
 };

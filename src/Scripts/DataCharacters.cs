@@ -15,16 +15,6 @@ public class DataCharacters : wlDataObject
 
     public static int MAX_LEVEL = 5;   //技能最高等级
 
-    public override string ToString()
-    {
-        string str = string.Empty;
-        for (int i = 0; i < mList.Count; i++)
-        {
-            str += mList[i].ToString() + "\n";
-        }
-        return str;
-    }
-
     public DataCharacter Get(string id)
     {
         return mList.Find(c => (c.id == id));
@@ -119,11 +109,6 @@ public class DataCharacters : wlDataObject
             up_type = new int[MAX_LEVEL];
             up_num = new int[MAX_LEVEL];
             par = new float[MAX_LEVEL];
-        }
-
-        public override string ToString()
-        {
-            return string.Format("[DataCharacter] {0}  {1}  {2}  {3}  {4} ", id, name, path, unlock_type, unlock_num);
         }
     };
 };

@@ -13,16 +13,6 @@ public class DataDungeons : wlDataObject
         mList = new List<DataDungeon>();
     }
 
-    public override string ToString()
-    {
-        string str = string.Empty;
-        for (int i = 0; i < mList.Count; i++)
-        {
-            str += mList[i].ToString() + "\n";
-        }
-        return str;
-    }
-
     public DataDungeon Get(string id)
     {
         return mList.Find(c => (c.id == id));
@@ -57,11 +47,6 @@ public class DataDungeons : wlDataObject
         public DataDungeon()
         {
 
-        }
-
-        public override string ToString()
-        {
-            return string.Format("[DataDungeon] {0}  {1}  {2}  {3} ", id, type, value, weight);
         }
     };
 };

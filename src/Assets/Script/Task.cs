@@ -3,7 +3,11 @@ public class Task : System.IComparable
 {
 	public static int TYPE_PARAM_NUM = 3;
 	public static int REWARD_PARAM_NUM = 2;
-	public enum TaskType { TASK_GIFT_GET_REMOTE = (int)CommonType.TaskSubType.AttackBossTimes }	//关卡任务类型，见StageManager.GetTaskType
+	//关卡任务类型，见StageManager.GetTaskType
+	public enum TaskType
+	{
+		TASK_GIFT_GET_REMOTE = (int)CommonType.TaskSubType.AttackBossTimes
+	}
 
 	public string id;
 	public string name;

@@ -35,7 +35,7 @@ public static class wlPool
 		if (o == null)
 			return;
 		mProtos[group + "/" + o.name] = o;
-		List<GameObject> free = GetFree(o.name);
+		List<GameObject> free = GetList(mFree, o.name);
 		for (int i = 0; i < num; i++)
 		{
 			GameObject go = Object.Instantiate(o) as GameObject;
@@ -73,7 +73,7 @@ public static class wlPool
 	public static GameObject Instantiate(Object o, Vector3 position, Quaternion rotation)
 	{
 		GameObject go = null;
-		List<GameObject> free = GetFree(o.name);
+		List<GameObject> free = GetList(mFree, o.name);
 		while (go == null && free.Count > 0)
 		{
 			go = free[free.Count - 1];
@@ -118,7 +118,7 @@ public static class wlPool
 		Send(o, "OnDespawned");
 		o.SetActive(false);
 		o.transform.parent = null;
-		GetFree(name).Add(o);
+		GetList(mFree, name).Add(o);
 	}
 
 	public static void Destroy(GameObject o, float delay)
@@ -193,15 +193,16 @@ public static class wlPool
 			o.SetActive(false);
 	}
 
-	static List<GameObject> GetFree(string name)
+	// 按名字取列表, 没有就新建(空闲的对像; wlPoolMgr的缓存)
+	internal static List<GameObject> GetList(Dictionary<string, List<GameObject>> lists, string name)
 	{
-		List<GameObject> free;
-		if (!mFree.TryGetValue(name, out free))
+		List<GameObject> list;
+		if (!lists.TryGetValue(name, out list))
 		{
-			free = new List<GameObject>();
-			mFree[name] = free;
+			list = new List<GameObject>();
+			lists[name] = list;
 		}
-		return free;
+		return list;
 	}
 
 	static Runner GetRunner()
@@ -216,7 +217,7 @@ public static class wlPool
 	}
 
 	// 发给对像和它所有激活的子对像
-	static void Send(GameObject o, string msg)
+	internal static void Send(GameObject o, string msg)
 	{
 		Transform[] ts = o.GetComponentsInChildren<Transform>();
 		for (int i = 0; i < ts.Length; i++)

@@ -17,7 +17,7 @@ public class wlPoolMgr : MonoBehaviour
 		if (o == null)
 			return;
 		mProtos[o.name] = o;
-		List<GameObject> cache = GetCache(o.name);
+		List<GameObject> cache = wlPool.GetList(mCaches, o.name);
 		for (int i = 0; i < num; i++)
 		{
 			GameObject go = Create(o);
@@ -94,11 +94,11 @@ public class wlPoolMgr : MonoBehaviour
 			Destroy(o);
 			return;
 		}
-		List<GameObject> cache = GetCache(mark.mName);
+		List<GameObject> cache = wlPool.GetList(mCaches, mark.mName);
 		if (cache.Contains(o))
 			return;
 		if (o.activeSelf)
-			Send(o, "OnDespawned");
+			wlPool.Send(o, "OnDespawned");
 		o.SetActive(false);
 		o.transform.parent = transform;
 		cache.Add(o);
@@ -129,7 +129,7 @@ public class wlPoolMgr : MonoBehaviour
 			Debug.LogError("wlPoolMgr: " + name + " not added");
 			return null;
 		}
-		List<GameObject> cache = GetCache(name);
+		List<GameObject> cache = wlPool.GetList(mCaches, name);
 		while (cache.Count > 0)
 		{
 			GameObject go = cache[cache.Count - 1];
@@ -157,27 +157,6 @@ public class wlPoolMgr : MonoBehaviour
 	private void Activate(GameObject go)
 	{
 		go.SetActive(true);
-		Send(go, "OnSpawned");
-	}
-
-	private List<GameObject> GetCache(string name)
-	{
-		List<GameObject> cache;
-		if (!mCaches.TryGetValue(name, out cache))
-		{
-			cache = new List<GameObject>();
-			mCaches[name] = cache;
-		}
-		return cache;
-	}
-
-	// 发给对像和它所有激活的子对像
-	private void Send(GameObject o, string msg)
-	{
-		Transform[] ts = o.GetComponentsInChildren<Transform>();
-		for (int i = 0; i < ts.Length; i++)
-		{
-			ts[i].gameObject.SendMessage(msg, SendMessageOptions.DontRequireReceiver);
-		}
+		wlPool.Send(go, "OnSpawned");
 	}
 }

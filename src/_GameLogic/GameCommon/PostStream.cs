@@ -2,14 +2,16 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 
-// NetworkManager 向 PHP 接口 POST 表单、读取应答用的流
-//
-// 请求: application/x-www-form-urlencoded, "key=value&key=value..." (按 Write 的顺序);
-//       BeginWrite(true) 时值用 Uri.EscapeDataString 编码.
-// 应答: UTF-8 文本, 一行一个值 ('\n' 分隔, 行尾的 '\r' 忽略), 按 ReadInt / ReadString 的顺序;
-//       BeginRead(www, true) 时每行先做 Uri.UnescapeDataString. ReadInt 读一行十进制整数.
-//       EndRead() 在每次读取都有对应的行且整数格式正确时返回 true.
-//       例: register.php 应答 "1" (成功); promote_code.php / gift.php 应答个数, 然后每项的各行.
+/// <summary>
+/// NetworkManager 向 PHP 接口 POST 表单、读取应答用的流
+///
+/// 请求: application/x-www-form-urlencoded, "key=value&key=value..." (按 Write 的顺序);
+///       BeginWrite(true) 时值用 Uri.EscapeDataString 编码.
+/// 应答: UTF-8 文本, 一行一个值 ('\n' 分隔, 行尾的 '\r' 忽略), 按 ReadInt / ReadString 的顺序;
+///       BeginRead(www, true) 时每行先做 Uri.UnescapeDataString. ReadInt 读一行十进制整数.
+///       EndRead() 在每次读取都有对应的行且整数格式正确时返回 true.
+///       例: register.php 应答 "1" (成功); promote_code.php / gift.php 应答个数, 然后每项的各行.
+/// </summary>
 public class PostStream
 {
     private bool mUrlEncode;

@@ -11,7 +11,11 @@ public class StageManager : MonoBehaviour {
 		FIND_PRECIOUS,
 		IN_STAGE
 	};
-	public static class ConstituteStageMapChunksTask { public const int TASK_BOSS_FOLLOW = (int)TaskSubType.AttackBossTimes; }	//关卡任务类型，见GetTaskType
+	//关卡任务类型，见GetTaskType
+	public static class ConstituteStageMapChunksTask
+	{
+		public const int TASK_BOSS_FOLLOW = (int)TaskSubType.AttackBossTimes;
+	}
 	public Vector3 mCameraPos;
 	public Vector3 mCameraRot;
 	private Vector3 mPriCameraPos;
