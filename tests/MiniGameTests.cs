@@ -63,16 +63,23 @@ public class MiniGameTests
 		return Vector3.zero;
 	}
 
+	// stage 4 until its left lane's power-up starts ClickBubble; the camera that shows the bubbles
+	static Camera StartClickBubble(Phone phone)
+	{
+		StartStage(phone, 4, "map2_start");
+		RunTo(phone, 120);
+		Assert.Null(phone.Swipe("left"));
+		Game.Wait(phone, () => GameManager.Instance.IsInMiniGame());
+		return NGUITools.FindCameraForLayer(LayerMask.NameToLayer("bubble"));
+	}
+
 	[Fact]
 	public void ClickBubbleCountsTheColouredBubblesTouchedInTimeAndGivesTheMachineArmour()
 	{
 		Phone phone = Menu();
 		try
 		{
-			StartStage(phone, 4, "map2_start");
-			RunTo(phone, 120);
-			Assert.Null(phone.Swipe("left"));
-			Game.Wait(phone, () => GameManager.Instance.IsInMiniGame());
+			Camera cam = StartClickBubble(phone);
 			Assert.IsType<ClickBubble>(GameManager.Instance.MiniGame);
 			Assert.False(UIManager.Instance.mGameMain.activeSelf);
 			float z = Player.Instance.transform.position.z;
@@ -80,7 +87,6 @@ public class MiniGameTests
 			Assert.Equal(z, Player.Instance.transform.position.z);
 
 			// a black bubble counts nothing; each coloured one counts towards the target (30 or 35)
-			Camera cam = NGUITools.FindCameraForLayer(LayerMask.NameToLayer("bubble"));
 			TouchAt(cam, Bubble(false));
 			Assert.Equal("0", Game.Label("otherui/click_bubble/Label2"));
 			string target = Game.Label("otherui/click_bubble/Label3");
@@ -110,11 +116,7 @@ public class MiniGameTests
 		Phone phone = Menu();
 		try
 		{
-			StartStage(phone, 4, "map2_start");
-			RunTo(phone, 120);
-			Assert.Null(phone.Swipe("left"));
-			Game.Wait(phone, () => GameManager.Instance.IsInMiniGame());
-			TouchAt(NGUITools.FindCameraForLayer(LayerMask.NameToLayer("bubble")), Bubble(true));
+			TouchAt(StartClickBubble(phone), Bubble(true));
 			Assert.Equal("1", Game.Label("otherui/click_bubble/Label2"));
 
 			// the six bars of the time run down in some 10 seconds of the device's clock
@@ -271,6 +273,29 @@ public class MiniGameTests
 			Engine.Run(2);
 			Assert.True(p.transform.position.z > z + 20);
 			Assert.Equal("land63_3", RegionManager.Instance.GetRegion(1).name);
+		}
+		finally { phone.Quit(); }
+	}
+
+	[Fact]
+	public void TouchLeafStartsAndPlaysAfterAWonClickBubble()
+	{
+		Phone phone = Menu();
+		try
+		{
+			Camera cam = StartClickBubble(phone);
+			int n = int.Parse(Game.Label("otherui/click_bubble/Label3").Substring(1));
+			for (int i = 0; i < n; i++) TouchAt(cam, Bubble(true));
+			Game.Wait(phone, () => !GameManager.Instance.IsInMiniGame(), 3);
+
+			// the armour is still on when TouchLeaf starts and takes it off: the role jumps out of it past the camera, which films on
+			Game.Wait(phone, () => GameManager.Instance.IsInMiniGame() || !Player.Instance.mIsInMachineArmour, 30);
+			Assert.IsType<TouchLeaf>(GameManager.Instance.MiniGame);
+			Game.Wait(phone, () => UIManager.Instance.mIntroduce.activeSelf, 20);
+			int score = Player.Instance.GetCurScore();
+			TapNextLeaf();
+			Engine.Run(0.2f);
+			Assert.Equal(score + 10, Player.Instance.GetCurScore());
 		}
 		finally { phone.Quit(); }
 	}

@@ -255,6 +255,7 @@ public class TouchLeaf : MiniGame
 		mBaffle.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
 		mBaffle.transform.localScale = new Vector3(0.1f, 0.1f, 0.0f);
 		mBaffle.layer = LayerMask.NameToLayer("terrain");
+		mBaffle.tag = "earth";
 		mBaffle.AddComponent<BoxCollider>();
 	}
 	
