@@ -35,9 +35,9 @@ public class BossTests
 
 	// the player's part in the robot's fight, as the screen shows it (the camera looks back at the role and the robot
 	// chasing it): tap while the click time runs, leave the side his red shadow marks, run into the electrode like the
-	// pole on his head, kick the bullets rolling up from behind, dodge his bombs
+	// pole on his head, kick the bullets rolling up from behind (if kick), dodge his bombs
 	static bool down;
-	static void Fight(Phone phone, Player p, bool tap)
+	static void Fight(Phone phone, Player p, bool tap, bool kick = true)
 	{
 		if (Phone.Find("otherui/introduce/boss_click_time") != null)
 		{
@@ -66,7 +66,7 @@ public class BossTests
 				else if (g.name == "robot_bullet") bullet = l;
 			}
 		}
-		if (bullet != 2 && !bomb[bullet + 1]) Steer(phone, p, bullet);
+		if (kick && bullet != 2 && !bomb[bullet + 1]) Steer(phone, p, bullet);
 		else if (bomb[lane + 1]) Steer(phone, p, !bomb[1] ? 0 : !bomb[0] ? -1 : 1);
 	}
 
@@ -80,29 +80,43 @@ public class BossTests
 		Assert.Null(phone.Swipe(cam.WorldToScreenPoint(side).x < cam.WorldToScreenPoint(p.transform.position).x ? "left" : "right"));
 	}
 
+	// the fight to the robot's end, the role kicking the bullets or only dodging (one may still roll into it): the
+	// robot takes out his magnet, the role survives and the task is done; gives the task's count when the magnet came
+	static float MagnetFight(Phone phone, int seed, bool kick)
+	{
+		Player p = RobotStage(phone);
+		UnityEngine.Random.seed = seed;
+		float count = -1;
+		Game.Wait(phone, () =>
+		{
+			if (count < 0 && Phone.Find("ingame_main/boss_energy") != null) count = StageManager.Instance.GetItemNum();
+			Fight(phone, p, true, kick);
+			return p.mBoss == null || !p.IsActive();
+		}, 120);
+		Assert.True(p.IsActive(), "the role survives the fight");
+		Assert.True(count >= 0, "the robot took out his magnet");
+		Assert.Equal(4, User.Instance.GetStagePhase(6));
+
+		// the task done, the run ends at the map's end
+		Game.Wait(phone, () => Phone.Find("game_result/restart") != null, 60);
+		Assert.Equal(6, User.Instance.GetUnlockGameStage());
+		return count;
+	}
+
 	[Fact]
 	public void TheRobotIsBeatenByKickingHisBulletsDodgingHisBombsAndBeatAndTakingTheElectrodesLikeHisPole()
 	{
 		Phone phone = Menu();
-		try
-		{
-			Player p = RobotStage(phone);
-			UnityEngine.Random.seed = 1;   // this fight's dice give the magnet after his first beat
-			bool magnet = false;
-			Game.Wait(phone, () =>
-			{
-				magnet |= Phone.Find("ingame_main/boss_energy") != null;
-				Fight(phone, p, true);
-				return p.mBoss == null || !p.IsActive();
-			}, 120);
-			Assert.True(p.IsActive(), "the role survives the fight");
-			Assert.True(magnet, "the robot took out his magnet");
-			Assert.Equal(4, User.Instance.GetStagePhase(6));
+		try { MagnetFight(phone, 1, true); }   // this fight's dice give the magnet after his first beat
+		finally { phone.Quit(); }
+	}
 
-			// the task done, the run ends at the map's end
-			Game.Wait(phone, () => Phone.Find("game_result/restart") != null, 60);
-			Assert.Equal(6, User.Instance.GetUnlockGameStage());
-		}
+	// his magnet's blow (10) passes the task's every phase left at once
+	[Fact]
+	public void TheRobotBeatenByHisMagnetAfterAtMostOneKickedBulletFinishesTheStagesTask()
+	{
+		Phone phone = Menu();
+		try { Assert.True(MagnetFight(phone, 4, false) <= 1); }
 		finally { phone.Quit(); }
 	}
 

@@ -198,7 +198,7 @@ public class StageManager : MonoBehaviour {
 			UIManager.Instance.mGameMainScript.mTaskNumBox.SetActive(true);
 		}
 
-		if(mItemNum>=mItemMaxNum){
+		while(mItemNum>=mItemMaxNum&&!mTaskOver){
 			mPhase++;
 			float fill=0f;
 			Vector3 pos=UIManager.Instance.mGameMainScript.mTaskNumBox.transform.localPosition;
