@@ -306,7 +306,8 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 15: items are bought with coins, levelled up, or unlocked; short of money, or at 99, they say so.
+	// Job 15: items are bought with coins, levelled up, or unlocked; short of money, or at 99, they say so; those not for
+	// sale have no buy button.
 	[Fact]
 	public void BuyUnlockAndLevelUpItems()
 	{
@@ -317,6 +318,12 @@ public class EconomyTests
 			Game.Tap(phone, Shop + "shop_title/but_item");
 			System.Collections.Generic.List<ShopItem> items = UIManager.Instance.mShopSceneScript.mShopItems;
 			ShopItem cleaner = items.Find(i => i.mItem.id == "3002"), dragonfly = items.Find(i => i.mItem.id == "3018");
+
+			// an item not for sale (price_type 6) offers no buy button, even locked; a click there adds nothing
+			ShopItem gun = items.Find(i => i.mItem.id == "3001");
+			Assert.False(gun.mBuyBtn.activeInHierarchy || dragonfly.mBuyBtn.activeInHierarchy);
+			Click(gun.mBuyBtn);
+			Assert.Equal(0, User.Instance.GetItemNum(3001));
 
 			Click(cleaner.mBuyBtn);
 			Assert.Equal(1, User.Instance.GetItemNum(3002));

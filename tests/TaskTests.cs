@@ -195,6 +195,7 @@ public class TaskTests
 	public void MainLineTaskRules()
 	{
 		Phone phone = Menu();
+		string[] goals;
 		try
 		{
 			// not enough diamonds: a message, nothing paid or changed
@@ -220,7 +221,13 @@ public class TaskTests
 			Assert.Equal(before[second.GetRewardType()] + second.GetPrice(), after[second.GetRewardType()]);
 			Assert.NotSame(second, User.Instance.GetCurrentNormalTask()[1]);
 			Assert.Same(first, User.Instance.GetCurrentNormalTask()[0]);
+			goals = System.Array.ConvertAll(User.Instance.GetCurrentNormalTask(), t => t.GetDesc());
 		}
+		finally { phone.Quit(); }
+
+		// the tasks handed out keep their goals over a restart
+		phone = Game.Boot(phone.Root);
+		try { Assert.Equal(goals, System.Array.ConvertAll(User.Instance.GetCurrentNormalTask(), t => t.GetDesc())); }
 		finally { phone.Quit(); }
 	}
 
@@ -273,9 +280,10 @@ public class TaskTests
 		}
 	}
 
-	// what a run leaves in the save: the tutorial's step, a task event, coins earned
+	// what a run leaves in the save: the tutorial's step, the first run's boss lesson done, a task event, coins earned
 	static Phone AfterRun(Phone phone, int step, CommonType.TaskSubType done, int coins = 0)
 	{
+		User.Instance.SetBossTutorial(1);
 		TaskManager.Instance.FireEvent(done, 0, 1);
 		User.Instance.AddCoin(coins);
 		User.Instance.SetTeachStep(step);
@@ -302,7 +310,15 @@ public class TaskTests
 			Assert.Equal(15, User.Instance.GetTeachStep());
 			Assert.Equal("寻宝模式可以获得宝石", UIManager.Instance.mIntroTxt.text);
 
-			// the treasure hunt (step 15) finishes the second trophy, whose gems pay the skill level
+			// the treasure hunt (step 15): its lesson's hint at the start, and the item buttons
+			Touch(phone, "menurole/find_btn");
+			Game.Wait(phone, () => Phone.Find("ingame_main/target_box/enter") != null && LoadingScene.Instance().mInstUI == null);
+			Game.Tap(phone, "ingame_main/target_box/enter");
+			Game.Wait(phone, () => Phone.Find("otherui/introduce") != null);
+			Assert.Equal("寻宝模式可以获得宝石", UIManager.Instance.mIntroTxt.text);
+			Assert.True(Phone.Find("ingame_main/sheild") != null && Phone.Find("ingame_main/cleaner") != null && Phone.Find("ingame_main/multi") != null);
+
+			// the hunt finishes the second trophy, whose gems pay the skill level
 			phone = AfterRun(phone, 16, CommonType.TaskSubType.FindPrecious);
 			int cash = User.Instance.GetCash();
 			Touch(phone, Trophy, TrophyBtn, Ok, Role, Up, "mainmenu/rolelevelup/box_1/before_max/LVup_btn", "mainmenu/rolelevelup/back_btn",

@@ -117,7 +117,7 @@ public class TaskManager : UnityEngine.MonoBehaviour
 			task.id = wlUtil.ToInt(arr[0]);
             task.type = (CommonType.TaskType)wlUtil.ToInt(arr[1]);
             task.state = (CommonType.TaskState)wlUtil.ToInt(arr[2]);
-            task.level = User.Instance.GetTaskNormalRecord(task.id)+1;
+            task.level = 1;
 			task.parameter = wlUtil.ToInt(arr[3]);
             task.Init();
             return task;
