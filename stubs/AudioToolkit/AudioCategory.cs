@@ -3,13 +3,7 @@ using System.Collections.Generic;
 
 public class AudioCategory
 {
-	public string Name;
 	public float Volume = 1f;
 
 	internal List<AudioItem> items = new List<AudioItem>();
-
-	internal AudioCategory(string name)
-	{
-		Name = name;
-	}
 }

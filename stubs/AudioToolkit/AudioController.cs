@@ -32,7 +32,7 @@ public class AudioController : MonoBehaviour
 		AudioCategory cat;
 		if (!Instance.mCategories.TryGetValue(name, out cat))
 		{
-			cat = new AudioCategory(name);
+			cat = new AudioCategory();
 			Instance.mCategories[name] = cat;
 		}
 		return cat;

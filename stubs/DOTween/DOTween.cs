@@ -8,13 +8,8 @@ namespace DG.Tweening
 
 	public static class DOTween
 	{
-		public static bool initialized;
-		public static LogBehaviour logBehaviour;
-
 		public static void Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour)
 		{
-			initialized = true;
-			DOTween.logBehaviour = logBehaviour;
 		}
 	}
 }

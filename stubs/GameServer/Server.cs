@@ -224,10 +224,6 @@ namespace GameServer
 			public Body() { mWriter = new BinaryWriter(mStream); }
 			public void Int(int v) { mWriter.Write(v); }
 			public void Long(long v) { mWriter.Write(v); }
-			public void Short(short v) { mWriter.Write(v); }
-			public void Byte(byte v) { mWriter.Write(v); }
-			public void Float(float v) { mWriter.Write(v); }
-			public void Double(double v) { mWriter.Write(v); }
 			public void Str(string v)
 			{
 				byte[] b = Encoding.UTF8.GetBytes(v ?? string.Empty);

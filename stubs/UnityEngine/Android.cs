@@ -33,7 +33,6 @@ namespace UnityEngine
 				// MoreGame, sendNotification, receiveEnergyChange: taken, recorded, nothing else
 			}
 		}
-		public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
 
 		internal const string Activity = "com.unity3d.player.UnityPlayer.currentActivity";
 		public T GetStatic<T>(string fieldName)

@@ -17,35 +17,28 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		internal Animation m_Owner;
 		internal bool m_Playing;
-		internal AnimationState(Animation owner, string name, AnimationClip clip)
+		internal AnimationState(string name, AnimationClip clip)
 		{
-			m_Owner = owner; this.name = name; this.clip = clip;
+			this.name = name;
 			length = clip != null ? clip.length : 1f;
 			wrapMode = clip != null ? clip.wrapMode : WrapMode.Default;
 		}
 		public string name { get; set; }
-		public AnimationClip clip { get; private set; }
 		public float speed { get; set; } = 1f;
 		public float time { get; set; }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public float length { get; private set; }
-		public float weight { get; set; } = 1f;
-		public bool enabled { get { return m_Playing; } set { m_Playing = value; } }
 		public WrapMode wrapMode { get; set; }
-		public int layer { get; set; }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum PlayMode { StopSameLayer = 0 }
 
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		[SerializeField] AnimationClip m_Clip;
 		[SerializeField] AnimationClip[] m_Clips = new AnimationClip[0];
-		[SerializeField] bool m_PlayAutomatically = true;
 		[SerializeField] WrapMode m_WrapMode;
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		readonly List<string> m_Queue = new List<string>();
@@ -53,8 +46,6 @@ namespace UnityEngine
 		static readonly List<Animation> s_Active = new List<Animation>();
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
-		public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
-		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
 		public bool isPlaying { get { foreach (AnimationState s in States()) if (s.m_Playing) return true; return false; } }
 
 		List<AnimationState> States()
@@ -62,8 +53,8 @@ namespace UnityEngine
 			if (!m_Init)
 			{
 				m_Init = true;
-				if (m_Clip != null) m_States.Add(new AnimationState(this, m_Clip.name, m_Clip));
-				foreach (AnimationClip c in m_Clips) if (c != null && m_States.Find(s => s.name == c.name) == null) m_States.Add(new AnimationState(this, c.name, c));
+				if (m_Clip != null) m_States.Add(new AnimationState(m_Clip.name, m_Clip));
+				foreach (AnimationClip c in m_Clips) if (c != null && m_States.Find(s => s.name == c.name) == null) m_States.Add(new AnimationState(c.name, c));
 			}
 			return m_States;
 		}
@@ -71,24 +62,12 @@ namespace UnityEngine
 		AnimationState State(string name)
 		{
 			AnimationState s = States().Find(x => x.name == name);
-			if (s == null) { s = new AnimationState(this, name, null); if (s.wrapMode == WrapMode.Default) s.wrapMode = m_WrapMode; m_States.Add(s); }
+			if (s == null) { s = new AnimationState(name, null); if (s.wrapMode == WrapMode.Default) s.wrapMode = m_WrapMode; m_States.Add(s); }
 			return s;
 		}
 		public AnimationState this[string name] { get { return State(name); } }
 		public IEnumerator GetEnumerator() { return States().ToArray().GetEnumerator(); }
-		public int GetClipCount() { return States().Count; }
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			if (clip == null) return;
-			States();
-			clip.name = newName;
-			List<AnimationClip> l = new List<AnimationClip>(m_Clips) { clip };
-			m_Clips = l.ToArray();
-			m_States.RemoveAll(s => s.name == newName);
-			m_States.Add(new AnimationState(this, newName, clip));
-		}
 
-		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, PlayMode mode)
 		{
@@ -102,18 +81,15 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
 		{
 			if (queue == QueueMode.PlayNow || !isPlaying) { Play(animation); return State(animation); }
 			m_Queue.Add(animation);
 			return State(animation);
 		}
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return CrossFadeQueued(animation, 0f, queue); }
 		public void Stop() { foreach (AnimationState s in m_States) s.m_Playing = false; m_Queue.Clear(); }
 		public void Stop(string name) { AnimationState s = m_States.Find(x => x.name == name); if (s != null) s.m_Playing = false; }
 		public bool IsPlaying(string name) { AnimationState s = m_States.Find(x => x.name == name); return s != null && s.m_Playing; }
-		public void Sample() { }
 
 		// after Update: the playing states advance with Time.deltaTime * speed
 		internal static void Tick()
@@ -141,8 +117,6 @@ namespace UnityEngine
 	public struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
 	[Serializable]
@@ -150,16 +124,7 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys = new Keyframe[0];
 		public AnimationCurve() { }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 		public int length { get { return keys.Length; } }
-		public WrapMode preWrapMode { get; set; }
-		public WrapMode postWrapMode { get; set; }
-		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
-		{
-			float s = t1 == t0 ? 0f : (v1 - v0) / (t1 - t0);
-			return new AnimationCurve(new Keyframe(t0, v0, 0f, s), new Keyframe(t1, v1, s, 0f));
-		}
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
 		// Hermite between the keys around t (clamped outside the keys); a curve with no keys gives 0, as in Unity
 		public float Evaluate(float t)
 		{

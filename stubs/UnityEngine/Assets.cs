@@ -10,37 +10,24 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 	public sealed class AssetBundleCreateRequest : AsyncOperation
 	{
 		internal AssetBundle m_Bundle;
 		public AssetBundle assetBundle { get { return m_Bundle; } }
 	}
-	public sealed class AssetBundleRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		public Object asset { get { return m_Asset; } }
-	}
-	public sealed class ResourceRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		public Object asset { get { return m_Asset; } }
-	}
+	public sealed class AssetBundleRequest : AsyncOperation { }
 
 	public sealed class AssetBundle : Object
 	{
 		readonly List<Object> m_Objects = new List<Object>();
-		Object m_Main;
 		bool m_Unloaded;
 		internal AssetBundle() { }
 
 		internal static AssetBundle Read(byte[] binary)
 		{
 			AssetBundle b = new AssetBundle();
-			b.m_Main = Serializer.ReadBundle(binary, b.m_Objects);
+			Serializer.ReadBundle(binary, b.m_Objects);
 			return b;
 		}
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
@@ -50,11 +37,7 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogError("AssetBundle.CreateFromMemory: " + e.Message); }
 			return r;
 		}
-		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? Read(File.ReadAllBytes(path)) : null; }
 
-		public Object mainAsset { get { return m_Unloaded ? null : m_Main; } }
-		public bool Contains(string name) { return Load(name) != null; }
-		public Object Load(string name) { return Load(name, typeof(Object)); }
 		// the top-level object with that name whose type fits (a component asked of a prefab: the root's component)
 		public Object Load(string name, Type type)
 		{
@@ -71,9 +54,7 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_Asset = Load(name, type) }; }
-		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
-		public Object[] LoadAll(Type type) { return m_Unloaded ? new Object[0] : m_Objects.FindAll(o => type.IsInstanceOfType(o)).ToArray(); }
+		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(); }
 		public void Unload(bool unloadAllLoadedObjects)
 		{
 			m_Unloaded = true;
@@ -81,7 +62,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Resources: the bundle Application.dataPath + "/resources" made by the editor step, objects named by their path
+	// Resources: the bundle "resources" in the data path (Engine.SetPaths) made by the editor step, objects named by their path
 	// (found without regard to case); once loaded an object is named by the path's last part, as in Unity
 	public static class Resources
 	{
@@ -119,10 +100,7 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { m_Asset = Load(path) }; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public class TextAsset : Object
@@ -131,7 +109,6 @@ namespace UnityEngine
 		internal TextAsset() { }
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
 		public override string ToString() { return text; }
 	}
 }

@@ -9,8 +9,7 @@ namespace UnityEngine
 		[SerializeField] float m_Depth;
 		[SerializeField] int m_CullingMask = -1;
 		[SerializeField] CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-		[SerializeField] Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		[SerializeField] float m_FieldOfView = 60f, m_Near = 0.3f, m_Far = 1000f, m_OrthographicSize = 5f;
+		[SerializeField] float m_FieldOfView = 60f, m_Near = 0.3f, m_OrthographicSize = 5f;
 		[SerializeField] bool m_Orthographic;
 		[SerializeField] Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 		float m_Aspect = -1f;
@@ -34,30 +33,18 @@ namespace UnityEngine
 				return live.Count > 0 ? live[0] : null;
 			}
 		}
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras
-		{
-			get { return Live().ToArray(); }
-		}
 
 		public float depth { get { return m_Depth; } set { m_Depth = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
-		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public RenderTexture targetTexture { get; set; }
-		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public float nearClipPlane { get { return m_Near; } set { m_Near = value; } }
-		public float farClipPlane { get { return m_Far; } set { m_Far = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-		public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 		public Rect pixelRect { get { return new Rect(m_Rect.x * Screen.width, m_Rect.y * Screen.height, m_Rect.width * Screen.width, m_Rect.height * Screen.height); } }
 		public float pixelWidth { get { return pixelRect.width; } }
 		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { return m_Aspect > 0f ? m_Aspect : pixelWidth / pixelHeight; } set { m_Aspect = value; } }
-		public void ResetAspect() { m_Aspect = -1f; }
-		public void Render() { }
 
 		// half the view's height at distance z (camera space)
 		float HalfHeight(float z) { return m_Orthographic ? m_OrthographicSize : z * (float)Math.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad); }
@@ -87,5 +74,5 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 }

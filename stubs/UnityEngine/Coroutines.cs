@@ -95,11 +95,6 @@ namespace UnityEngine
 			foreach (Entry e in s_List) if (e.owner == (object)owner && (name == null || e.name == name)) e.dead = true;
 			s_List.RemoveAll(e => e.dead);
 		}
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			foreach (Entry e in s_List) if (!e.dead && e.owner == (object)owner && (name == null || e.name == name)) return true;
-			return false;
-		}
 		internal static void Run()
 		{
 			if (s_List.Count == 0) return;

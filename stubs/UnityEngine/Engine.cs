@@ -118,14 +118,6 @@ namespace UnityEngine
 		public static void Key(KeyCode key) { Input.FeedKey(key); }
 		public static Vector3 Acceleration { get { return Input.s_Acceleration; } set { Input.s_Acceleration = value; } }
 
-		// The scene's root objects, in creation order.
-		public static GameObject[] Roots()
-		{
-			List<GameObject> l = new List<GameObject>();
-			foreach (GameObject go in s_Objects) if (!go.m_Destroyed && go.transform.m_Parent == null) l.Add(go);
-			return l.ToArray();
-		}
-
 		// ---- inside the stand-in ----
 
 		static readonly object s_LogLock = new object();
@@ -257,7 +249,6 @@ namespace UnityEngine
 		}
 
 		public static void SendApplicationPause(bool paused) { SendAll("OnApplicationPause", paused); }
-		public static void SendApplicationFocus(bool focused) { SendAll("OnApplicationFocus", focused); }
 		static void SendAll(string message, object arg)
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())

@@ -12,26 +12,20 @@ namespace UnityEngine
 		static readonly Queue<KeyCode> s_KeyQueue = new Queue<KeyCode>();
 		static Vector3 s_MousePosition;
 		static bool s_Mouse, s_MouseDown, s_MouseUp;
-		static KeyCode s_KeyHeld = KeyCode.None, s_KeyDown = KeyCode.None, s_KeyUp = KeyCode.None;
-		static readonly Dictionary<int, Vector2> s_LastTouch = new Dictionary<int, Vector2>();
+		static KeyCode s_KeyDown = KeyCode.None;
 		internal static Vector3 s_Acceleration = new Vector3(0f, 0f, -1f);
 		static readonly LocationService s_Location = new LocationService();
 
 		internal static void Reset()
 		{
-			s_NextTouches.Clear(); s_Touches = new Touch[0]; s_MouseQueue.Clear(); s_KeyQueue.Clear(); s_LastTouch.Clear();
+			s_NextTouches.Clear(); s_Touches = new Touch[0]; s_MouseQueue.Clear(); s_KeyQueue.Clear();
 			s_MousePosition = Vector3.zero; s_Mouse = s_MouseDown = s_MouseUp = false;
-			s_KeyHeld = s_KeyDown = s_KeyUp = KeyCode.None;
+			s_KeyDown = KeyCode.None;
 			s_Acceleration = new Vector3(0f, 0f, -1f);
 		}
 		internal static void FeedTouch(int fingerId, Vector2 position, TouchPhase phase)
 		{
-			Touch t = new Touch { fingerId = fingerId, position = position, phase = phase, tapCount = 1 };
-			Vector2 last;
-			if (phase != TouchPhase.Began && s_LastTouch.TryGetValue(fingerId, out last)) t.deltaPosition = position - last;
-			if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) s_LastTouch.Remove(fingerId); else s_LastTouch[fingerId] = position;
-			t.deltaTime = Engine.FrameTime;
-			s_NextTouches.Add(t);
+			s_NextTouches.Add(new Touch { fingerId = fingerId, position = position, phase = phase });
 		}
 		internal static void FeedMouse(Vector2 position, bool down) { s_MouseQueue.Enqueue(new KeyValuePair<Vector2, bool>(position, down)); }
 		internal static void FeedKey(KeyCode key) { s_KeyQueue.Enqueue(key); }
@@ -53,9 +47,7 @@ namespace UnityEngine
 				s_MousePosition = t.position;
 				SetMouse(t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled);
 			}
-			s_KeyUp = s_KeyDown != KeyCode.None ? s_KeyDown : KeyCode.None;
 			s_KeyDown = s_KeyQueue.Count > 0 ? s_KeyQueue.Dequeue() : KeyCode.None;
-			s_KeyHeld = s_KeyDown;
 		}
 		static void SetMouse(bool down)
 		{
@@ -65,16 +57,12 @@ namespace UnityEngine
 		}
 
 		public static int touchCount { get { return s_Touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
-		public static bool multiTouchEnabled { get; set; }
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 		public static bool GetMouseButton(int button) { return button == 0 && s_Mouse; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && s_KeyDown == key; }
-		public static bool GetKey(KeyCode key) { return key != KeyCode.None && s_KeyHeld == key; }
-		public static bool GetKeyUp(KeyCode key) { return key != KeyCode.None && s_KeyUp == key; }
 		public static Vector3 acceleration { get { return s_Acceleration; } }
 		public static LocationService location { get { return s_Location; } }
 	}
@@ -83,13 +71,10 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Home = 278, Menu = 319, Mouse0 = 323 }
 
@@ -99,7 +84,6 @@ namespace UnityEngine
 		public bool isEnabledByUser { get { return false; } }
 		public LocationServiceStatus status { get; private set; }
 		public LocationInfo lastData { get { return new LocationInfo(); } }
-		public void Start() { Start(10f, 10f); }
 		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { status = LocationServiceStatus.Failed; }
 		public void Stop() { status = LocationServiceStatus.Stopped; }
 	}
@@ -107,7 +91,6 @@ namespace UnityEngine
 	{
 		public float latitude { get { return 0f; } }
 		public float longitude { get { return 0f; } }
-		public float altitude { get { return 0f; } }
 	}
-	public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }
+	public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Failed = 3 }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		[SerializeField] internal string m_Name = "";
 		internal bool m_Destroyed;
-		internal bool m_DontDestroy;
 
 		public string name
 		{
@@ -29,7 +28,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { Object other = o as Object; if (o != null && (object)other == null) return false; return this == other; }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-		public int GetInstanceID() { return GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -39,8 +37,7 @@ namespace UnityEngine
 			Engine.ScheduleDestroy(obj, t);
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-		public static void DontDestroyOnLoad(Object target) { if (!IsNull(target)) target.m_DontDestroy = true; }
+		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original) { return Serializer.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Serializer.Instantiate(original, position, rotation); }
@@ -55,7 +52,7 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.SceneObjectsOfType(typeof(T), false).ConvertAll(o => (T)o).ToArray(); }
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { HideAndDontSave = 13 }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -72,7 +69,6 @@ namespace UnityEngine
 			Messages.Call(so, "OnEnable");
 			return so;
 		}
-		public static ScriptableObject CreateInstance(string className) { Type t = Engine.FindType(className); return t == null ? null : CreateInstance(t); }
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 }

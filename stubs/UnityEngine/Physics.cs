@@ -32,7 +32,6 @@ namespace UnityEngine
 		internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
 		internal virtual bool IsSphere { get { return false; } }
 		internal virtual float WorldRadius { get { return 0f; } }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Physics.RayTest(this, ray, maxDistance, out hitInfo); }
 	}
 
 	public class BoxCollider : Collider
@@ -56,7 +55,6 @@ namespace UnityEngine
 	{
 		[SerializeField] Vector3 m_Center;
 		[SerializeField] float m_Radius = 0.5f;
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 		internal override bool IsSphere { get { return true; } }
 		internal override float WorldRadius
@@ -75,11 +73,10 @@ namespace UnityEngine
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
-		public Vector3 velocity { get; set; }
 	}
 
 	[Flags]
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126 }
+	public enum RigidbodyConstraints { FreezeAll = 126 }
 
 	public class Collision
 	{
@@ -87,9 +84,6 @@ namespace UnityEngine
 		internal Collision(Collider other) { m_Collider = other; }
 		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider.transform; } }
-		public GameObject gameObject { get { return m_Collider.gameObject; } }
-		public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity { get { return Vector3.zero; } }
 	}
 
 	public struct RaycastHit
@@ -99,16 +93,11 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
-		public Rigidbody rigidbody { get { return m_Collider == null ? null : m_Collider.attachedRigidbody; } }
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
 		public const int AllLayers = -1;
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		static readonly List<Collider> s_Colliders = new List<Collider>();
 		static readonly Dictionary<long, KeyValuePair<Collider, Collider>> s_Pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
@@ -249,30 +238,17 @@ namespace UnityEngine
 			l.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return l.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			RaycastHit[] all = RaycastAll(ray, distance, layerMask);
 			hitInfo = all.Length > 0 ? all[0] : new RaycastHit();
 			return all.Length > 0;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, DefaultRaycastLayers); }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
 		{
 			Vector3 d = end - start;
 			return Raycast(new Ray(start, d), out hitInfo, d.magnitude, layerMask);
 		}
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { RaycastHit h; return Linecast(start, end, out h, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end) { RaycastHit h; return Linecast(start, end, out h, DefaultRaycastLayers); }
 	}
 
 	// 2D: colliders on active objects are tested where they are (x, y of the world); gravity is kept as state
@@ -296,7 +272,6 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, Physics.DefaultRaycastLayers); }
 		// the latest made of the colliders there
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask)
 		{
@@ -325,11 +300,6 @@ namespace UnityEngine
 				"hit_player", "rolestage", "gold", "heye", "bullet", "nothing", "particle2D", "boss", "showboss", "obstacleCanJump", "slideCollider" };
 			for (int i = 0; i < game.Length; i++) s_Names[8 + i] = game[i];
 		}
-		[SerializeField] int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask m) { return m.m_Mask; }
-		public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
 	}
 }

@@ -2,7 +2,6 @@
 // the game only calls loopback; done after the mobile network's latency of game time), file:// URLs and bare absolute
 // paths (read as files, done at once).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
@@ -16,11 +15,8 @@ namespace UnityEngine
 		public const float NetworkLatency = 1f;      // seconds of unscaled game time an HTTP request takes
 		byte[] m_Bytes = new byte[0];
 		float m_DoneAt;
-		readonly Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
-		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
-		public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, ToDict(headers)) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
@@ -45,13 +41,6 @@ namespace UnityEngine
 				error = inner.Message;
 			}
 		}
-		static Dictionary<string, string> ToDict(Hashtable h)
-		{
-			if (h == null) return null;
-			Dictionary<string, string> d = new Dictionary<string, string>();
-			foreach (DictionaryEntry e in h) d[e.Key.ToString()] = e.Value == null ? "" : e.Value.ToString();
-			return d;
-		}
 
 		void Http(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -75,8 +64,6 @@ namespace UnityEngine
 				using (HttpResponseMessage res = s_Http.Send(req))
 				{
 					m_Bytes = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-					foreach (var h in res.Headers) m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-					foreach (var h in res.Content.Headers) m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 					if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 			}
@@ -84,16 +71,10 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone { get { return Time.realtimeSinceStartup >= m_DoneAt; } }
-		public float progress { get { return 1f; } }
 		public string error { get; private set; }
 		public byte[] bytes { get { return m_Bytes; } }
-		public int size { get { return m_Bytes.Length; } }
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
 		public Texture2D texture { get { return new Texture2D(2, 2) { name = url }; } }
-		public AssetBundle assetBundle { get { return error == null ? AssetBundle.Read(m_Bytes) : null; } }
-		public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}
 }

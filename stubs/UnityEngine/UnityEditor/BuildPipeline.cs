@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace UnityEditor
 {
-	public enum BuildAssetBundleOptions { CollectDependencies = 1048576, CompleteAssets = 2097152, DeterministicAssetBundle = 268435456 }
-	public enum BuildTarget { Android = 13 }
-
 	public static class BuildPipeline
 	{
 		// the objects and everything they reference, written to pathName (see Serializer.cs for the format)
@@ -16,10 +13,6 @@ namespace UnityEditor
 			if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
 			File.WriteAllBytes(pathName, Serializer.WriteBundle(mainAsset, assets));
 			return true;
-		}
-		public static bool BuildAssetBundle(Object mainAsset, Object[] assets, string pathName, BuildAssetBundleOptions options, BuildTarget target)
-		{
-			return BuildAssetBundle(mainAsset, assets, pathName);
 		}
 	}
 }
