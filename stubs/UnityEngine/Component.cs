@@ -56,7 +56,7 @@ namespace UnityEngine
 			return Coroutines.Start(this, r, methodName);
 		}
 		// Stops the coroutines of this behaviour started by that name, and those started from an IEnumerator made by a method of that name.
-		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName, null); }
+		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 
 		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }

@@ -71,11 +71,11 @@ namespace UnityEngine
 			s_List.RemoveAll(c => c.m_Done);
 		}
 
-		// stops the owner's coroutines: all (name and routine null), those of a method name, or one routine
-		internal static void Stop(MonoBehaviour owner, string name, IEnumerator routine)
+		// stops the owner's coroutines: all (name null) or those of a method name
+		internal static void Stop(MonoBehaviour owner, string name)
 		{
 			foreach (Coroutine co in s_List)
-				if (co.m_Owner == (object)owner && (name == null || co.m_Name == name) && (routine == null || co.m_Routine == routine))
+				if (co.m_Owner == (object)owner && (name == null || co.m_Name == name))
 					co.m_Done = true;
 		}
 	}

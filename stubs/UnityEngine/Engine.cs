@@ -199,7 +199,7 @@ namespace UnityEngine
 				MonoBehaviour mb = c as MonoBehaviour;
 				if ((object)mb == null || mb.m_Destroyed || !mb.m_Awoken) continue;
 				if (mb.m_Enabled) Messages.Call(mb, "OnDisable");
-				Coroutines.Stop(mb, null, null);
+				Coroutines.Stop(mb, null);
 			}
 			foreach (Transform t in go.transform.m_Children.ToArray())
 				if (t.m_GameObject.m_Active) Deactivate(t.m_GameObject);
