@@ -322,10 +322,16 @@ public class MiniGameTests
 			Engine.Run(0.2f);
 			Assert.Equal(score + 10, p.GetCurScore());
 
-			// standing still, the robot coming behind catches the role with his weapon: the game ends, the robot unbeaten
+			// on to a leaf in a side lane; standing still there, the robot coming behind catches the role with his weapon:
+			// the game ends, the robot unbeaten
+			for (int i = 0; i < 10 && NextLeaf().name == "0"; i++) { TapNextLeaf(); Engine.Run(0.5f); }
+			TapNextLeaf();
+			Engine.Run(1);
+			Assert.True(Mathf.Abs(p.transform.position.x) > 1);
+			score = p.GetCurScore();
 			Game.Wait(phone, () => p.mRoleElectrical.activeSelf, 10);
 			Game.Wait(phone, () => !GameManager.Instance.IsInMiniGame(), 10);
-			Assert.Equal(score + 10, p.GetCurScore());
+			Assert.Equal(score, p.GetCurScore());
 			Assert.False(p.mRoleElectrical.activeSelf);
 			float z = p.transform.position.z;
 			Engine.Run(2);
