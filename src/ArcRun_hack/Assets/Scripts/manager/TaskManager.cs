@@ -57,10 +57,13 @@ public class TaskManager : UnityEngine.MonoBehaviour
     
     public void ListenedProcessEvent(CommonType.TaskSubType type, int param1, float param2)
     {
-		List<PlayerTask> list = ListenedTask[(int)type];
-		for(int i = 0;i < list.Count;++i)
+		for(int j = 0;j < ListenedTask.Count;++j)
 		{
-			list[i].ProcessEvent(type,param1,param2);
+			List<PlayerTask> list = ListenedTask[j];
+			for(int i = 0;i < list.Count;++i)
+			{
+				list[i].ProcessEvent(type,param1,param2);
+			}
 		}
 	}
 	
@@ -514,6 +517,7 @@ public class TaskManager : UnityEngine.MonoBehaviour
                             case CommonType.TaskSubType.Challenge:
                             case CommonType.TaskSubType.RunTimes:
                             case CommonType.TaskSubType.FindPrecious:
+                            case CommonType.TaskSubType.AttackBossTimes:
                             case CommonType.TaskSubType.RunStageTimes: 
                             
 			{
