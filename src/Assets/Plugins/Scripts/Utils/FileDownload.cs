@@ -78,10 +78,12 @@ public class FileDownload:MonoBehaviour{
 		long p = 0;
 		long firstp = 0;
 		loaded = false;
-		FileStream fs; //打开本地临时文件
+		FileStream fs = null; //打开本地临时文件
 		bool success=false;
 
 		Debug.Log("File.Exists(tmpName):" + File.Exists(tmpName));
+		try
+		{
 		if (File.Exists(tmpName))
 		{
 			fs = File.OpenWrite(tmpName);
@@ -97,6 +99,18 @@ public class FileDownload:MonoBehaviour{
 			
 		}
 		
+		}
+		catch(Exception er)
+		{
+			Debug.LogError(er.ToString());
+			if(fs!=null)
+			{
+				fs.Close ();
+			}
+			isSucess = false;
+			loaded = true;
+			return;
+		}
 		HttpWebRequest req=null;
 		Stream s=null;
 
@@ -109,7 +123,13 @@ public class FileDownload:MonoBehaviour{
 		//断点续传核心，设置本地文件流的起始位置
 		if(firstp>0) req.AddRange((int)firstp); 
 			//取得响应流
-			s = req.GetResponse ().GetResponseStream (); 
+			HttpWebResponse resp = (HttpWebResponse)req.GetResponse ();
+			if(firstp>0 && resp.StatusCode != HttpStatusCode.PartialContent)
+			{
+				fs.SetLength(0);
+				fs.Seek(0, SeekOrigin.Begin);
+			}
+			s = resp.GetResponseStream (); 
 			
 			byte[] btArray = new byte[1024]; 
 			int contentSize = 0; //块大小
