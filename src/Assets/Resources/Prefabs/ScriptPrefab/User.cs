@@ -700,8 +700,12 @@ public class User : MonoBehaviour
 	
 	private void GetLevelTask(int maxnum, int curlevel, List<Task> tasks)
 	{
+		int count = tasks.Count;
+		bool higher = false;
 		foreach (string k in mTaskNormalRecord.Keys)
 		{
+			if (SC.ToInt(mKey, mTaskNormalRecord[k]) > curlevel)
+				higher = true;
 			if (SC.ToInt(mKey, mTaskNormalRecord[k]) <= curlevel)
 			{
 				Task t = DataManager.Instance.normalTasks.Get(SC.ToInt(mKey, k).ToString());
@@ -711,7 +715,7 @@ public class User : MonoBehaviour
 				tasks.Add(DataManager.Instance.normalTasks.Get(SC.ToInt(mKey, k).ToString()));
 			}
 		}
-		if (tasks.Count < maxnum)
+		if (tasks.Count < maxnum && (higher || tasks.Count > count))
 			GetLevelTask(maxnum, curlevel+1, tasks);
 	}
 	
@@ -819,11 +823,11 @@ public class User : MonoBehaviour
 		exp += v;
 		int curLevel = GetLevel();
 		
-		int nextexp = DataManager.Instance.exps.Get(curLevel).exp;
-		while (exp >= nextexp)
+		DataExps.Exp nextexp = DataManager.Instance.exps.Get(curLevel);
+		while (nextexp != null && exp >= nextexp.exp)
 		{
-			exp -= nextexp;
-			nextexp = DataManager.Instance.exps.Get(++curLevel).exp;
+			exp -= nextexp.exp;
+			nextexp = DataManager.Instance.exps.Get(++curLevel);
 		}
 		
 		level = curLevel;
