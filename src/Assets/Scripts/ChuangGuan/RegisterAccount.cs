@@ -409,6 +409,7 @@ public class RegisterAccount : MonoBehaviour
             if (string.Compare(User.Instance.lastDate, "0") != 0 && string.Compare(User.Instance.lastDate, serverTime) != 0)
             {
                 User.Instance.challengeSum = 5;
+                User.Instance.lastDate = serverTime;
             }
             else
             {
