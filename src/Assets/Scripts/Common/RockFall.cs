@@ -35,7 +35,10 @@ public class RockFall: MonoBehaviour {
 		mRender = GetComponentInChildren<MeshRenderer>();
 		mRender.enabled = false;
 		mTriggered = false;
-		mLandEffect.SetActive(false);
+		if (mLandEffect != null)
+		{
+			mLandEffect.SetActive(false);
+		}
 		
 	}
 	
