@@ -29,6 +29,7 @@ public class RoleStage : MonoBehaviour {
 	private static Vector3 WUKONGBOX_CENTER=new Vector3(0.001f,0.006f,0);
 	private static Vector3 WUKONGBOX_SIZE=new Vector3(0.005f,0.011f,0.003f);
 	private float mMoveTime=1.0f;
+	private float mMoveStartTime=1.0f;
 	public Texture mRoletexure; 
 	private int marknum=0;
 
@@ -113,11 +114,11 @@ public class RoleStage : MonoBehaviour {
 			
 			if(roleAct.IsPlaying("run"))
 			{
-				if(mMoveTime <= mMoveTime * 0.93)
+				if(mMoveTime <= mMoveStartTime * 0.93)
 				{
 					mRoleObject[mShowRole[i]].transform.animation.CrossFade("stand", 0.1f);
 				}
-				else if(mMoveTime < mMoveTime * 0.95)
+				else if(mMoveTime < mMoveStartTime * 0.95)
 				{
 					mRoleObject[mShowRole[i]].transform.localRotation = Quaternion.Lerp(mRoleObject[mShowRole[i]].transform.localRotation, 
 						Quaternion.Euler(0, 0, 0), Time.deltaTime * 8);
@@ -244,6 +245,7 @@ public class RoleStage : MonoBehaviour {
 					}
 					mRoleObject[mShowRole[i]].transform.animation.CrossFade("run", 0.1f);
 				}
+				if(!mIsNeedMove) mMoveStartTime = mMoveTime;
 				iTween.MoveTo(mRoleObject[mShowRole[i]],
 							iTween.Hash("position", new Vector3(mStartX - ROLE_WIDTH * i, 0, 0),"islocal",true,"easeType", iTween.EaseType.linear, 
 										"time",mMoveTime));
