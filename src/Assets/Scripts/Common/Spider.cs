@@ -16,7 +16,7 @@ public class Spider : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
 	{
-		if(Player.Instance.mBoss != null)
+		if(Player.Instance.mBoss != null || mMaterial != null)
 		{
 			return;
 		}		
