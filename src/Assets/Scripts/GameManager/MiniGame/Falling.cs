@@ -309,7 +309,7 @@ public class Falling : MiniGame
             mFallCubeList.Add(mCube);
         }
 
-        mLastCubeLength = int.Parse(mFallCubeList[0].name) + mFirstCubeDistance;
+        mLastCubeLength = float.Parse(mFallCubeList[0].name) + mFirstCubeDistance;
 
         mFengXian = (GameObject)Object.Instantiate(GameManager.Instance.mFengXianFall);
         mFengXian.transform.parent = mPlayer.GetBossField().transform;
@@ -324,7 +324,7 @@ public class Falling : MiniGame
             return;
         }
 
-        int num = Random.Range(0, 8);
+        int num = Random.Range(0, mFallCubeNum);
 
         GameObject mCube = new GameObject();
         List<FallCubeObj> mCubeObjs = mRegionManager.mFallCubeData[num].mCubeObjs;
@@ -344,7 +344,7 @@ public class Falling : MiniGame
         mCube.name = length.ToString();
         mFallCubeList.Add(mCube);
 
-        mLastCubeLength = int.Parse(mFallCubeList[0].name);
+        mLastCubeLength = float.Parse(mFallCubeList[0].name);
     }
 
     public override void UpdateLogic()
