@@ -492,6 +492,7 @@ public class SocialTests
 			Game.Tap(phone, "mainmenu/menus/menurole/friend3");
 			Engine.Run(1);
 			Assert.Equal(1, me.Mails.Count);
+			Assert.Equal(1, me.Mails[0].State);   // the notice was read
 		}
 		finally { phone.Quit(); }
 	}

@@ -293,7 +293,7 @@ public class MailScene : MonoBehaviour
 			return ;
 		}
 
-		if(mSysDetails[mSysMailIndex].mailId < 1)
+		if(mSysDetails[mSysMailIndex].mailState < 1)
 		{
 			ActionParam param = new ActionParam();
 			param["MailId"] = mSysDetails[mSysMailIndex].mailId;
@@ -601,7 +601,7 @@ public class MailScene : MonoBehaviour
 		if(actionResult == null)
 		{
 			UIManager.Instance.mOpenFailSceneScript.ShowFailInfo(CommonType.TitleType.INVALID_NET, 
-					Localization.Get("lbl_ngui_wnhxcwt"),AfterCloseReceiptDiamScene);
+					Localization.Get("lbl_ngui_wnhxcwt"),CloseDiamDetlKeepMail);
 			return ;
 		}
 
@@ -633,6 +633,13 @@ public class MailScene : MonoBehaviour
 	void CloseReceiptDiamScene(GameObject btn)
 	{
 		AfterCloseReceiptDiamScene();
+	}
+
+	private void CloseDiamDetlKeepMail()
+	{
+		UIManager.Instance.mMainMenuScript.mIsSlide1 = UIManager.Instance.mOpenFailSceneScript.getSaveIsSlide1();
+		mSysMailDetl.SetActive(false);
+		mMailDetl.SetActive(true);
 	}
 	
 	// 关闭出对系统邮件的操作
