@@ -69,6 +69,10 @@ public class wlStringStream
             s = mContent.Substring(mIndex, len);
             mIndex += len;
         }
+        else
+        {
+            s = string.Empty;
+        }
     }
 
     public void Pop(Dictionary<string, string> dict)
