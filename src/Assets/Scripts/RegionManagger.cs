@@ -1155,16 +1155,18 @@ public class RegionManager : MonoBehaviour
 			Powerup p=m.GetComponentInChildren<Powerup>() ;
 			foreach(Transform t in m.transform)
 			{
-				p=t.gameObject.GetComponent<Powerup>();
 				if(p!=null)
 					break;
+				p=t.gameObject.GetComponent<Powerup>();
 			}
 			if(p==null)
 				Debug.Log(o.name + " null powerup");
-			
+			else
+			{
 			GameObject o1=p.GetEquip();
 			if(o1!=null)
 				MapObjPool.Add(o1,1);
+			}
 		}
     	}
 		if(MapMark == 0){
