@@ -805,7 +805,7 @@ public class GameStageScene : MonoBehaviour  {
 				UIManager.Instance.mMainMenuScript.SetControllerRect(new Rect(0,0,0,0));
 				yield break;
 			}
-			yield break;
+			yield return null;
 		}
 	}
 
