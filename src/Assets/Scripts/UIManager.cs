@@ -1722,6 +1722,9 @@ public class UIManager : MonoBehaviour
 	IEnumerator _Download(){
 		using(WWW w=new WWW(ADVERTISEMENT_PATH)){
 			yield return w;
+			while (mMainMenuScript == null){
+				yield return null;
+			}
 			
 			if (w.error != null){
 				Debug.LogError(w.error);
@@ -1887,8 +1890,12 @@ public class UIManager : MonoBehaviour
     public void AfterCloseCallBack(GameObject btn)
     {
         mTaskOpCheSceneScript.ShowListElm(null);
-        mAfterCloseCallBack();
+        AfterClose cb = mAfterCloseCallBack;
         mAfterCloseCallBack = null;
+        if (cb != null)
+        {
+            cb();
+        }
     }
 
     #region 开始游戏
