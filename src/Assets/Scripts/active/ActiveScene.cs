@@ -424,7 +424,8 @@ public class ActiveScene : MonoBehaviour
         }
         else
         {
-            mShowRank();
+            if (mShowRank != null)
+                mShowRank();
             mShowRank = null;
         }
     }
