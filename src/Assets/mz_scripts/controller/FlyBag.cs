@@ -37,7 +37,7 @@ public class FlyBag : Equipment {
         {
             if (mStartPauseTime != -1f)
             {
-                mPauseTime = Time.realtimeSinceStartup - mStartPauseTime;
+                mPauseTime += Time.realtimeSinceStartup - mStartPauseTime;
                 mStartPauseTime = -1f;
             }
         }
