@@ -19,7 +19,7 @@ public class Clown : MonoBehaviour
 
     void OnSpawned()
     {
-		mPathmark = GetComponent<wlPathMark>();
+		mPathmark = transform.parent.GetComponent<wlPathMark>();
 		if(mPathmark == null)
 			return;
 		gameObject.transform.localScale = new Vector3(0.0f,0.0f,0.0f);
