@@ -51,7 +51,7 @@ public class EngineOil : Equipment
 	public override void Init()
 	{
 		mEquipId = 3004;
-		StartCoroutine(_Drive());
+		StartCoroutine("_Drive");
 	}
 
 	public override void _Init()
