@@ -710,14 +710,14 @@ public class DataName : wlDataObject
 			{
 				string name = t[i][0];
 				mType.Add(name);
-				Debug.Log(mType[i-1]);
+				Debug.Log(mType[mType.Count-1]);
 			}
 
 			if(string.Compare(t[i][1],string.Empty) != 0)
 			{
 				string name = t[i][1];
 				mName.Add(name);
-				Debug.Log(mName[i-1]);
+				Debug.Log(mName[mName.Count-1]);
 			}
 		}
 	}
