@@ -726,8 +726,8 @@ public class CameraController : MonoBehaviour
             case CameraState.RotateLook:
                 {
                     Quaternion s = mTransform.rotation;
-                    mTransform.position = ( Quaternion.RotateTowards( s , mTransform.rotation, 180 ) ) * (mTransform.position - mLookPos) + mLookPos;
                     mTransform.rotation = Quaternion.Lerp(mTransform.rotation, mRotateTarget, 16.6f * Time.deltaTime);
+                    mTransform.position = ( mTransform.rotation * Quaternion.Inverse( s ) ) * (mTransform.position - mLookPos) + mLookPos;
                 }
                 break;
             case CameraState.MachineArmourStep1:
