@@ -160,6 +160,7 @@ public class PlayerAssetScene : MonoBehaviour
 		}
 
 		// get player info
+		mPlayerData = string.Empty;
 		int whetherPlayerData = actionResult.Get<int>("playerDataState");
 		if(whetherPlayerData != 0)
 		{
