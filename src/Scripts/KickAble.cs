@@ -3,6 +3,7 @@ using UnityEngine;
 public class KickAble : MonoBehaviour
 {
     SphereCollider mCollider;
+    bool mAddedCollider;
 
 	void Start()
 	{
@@ -12,8 +13,10 @@ public class KickAble : MonoBehaviour
             c.enabled = false;
         }
         mCollider = gameObject.GetComponent<SphereCollider>();
+        mAddedCollider = mCollider == null;
         if (mCollider == null)
             mCollider = gameObject.AddComponent<SphereCollider>();
+        mCollider.enabled = true;
         mCollider.radius = 1.5f;
         gameObject.tag = "miniobj";
         gameObject.layer = LayerMask.NameToLayer("collection");
@@ -33,7 +36,8 @@ public class KickAble : MonoBehaviour
         {
             c.enabled = true;
         }
-        Destroy(mCollider);
+        if (mAddedCollider)
+            Destroy(mCollider);
         mCollider = null;
         Destroy(gameObject.GetComponent<KickAble>());
     }
