@@ -1460,7 +1460,7 @@ public class Player : MonoBehaviour
 					if (mCurRoleId == 1007 && mBoss == null && !mInDeathRush) {
 						UIManager.Instance.mGameMainScript.ShowRoleSkillEffect();
 						float speed = ROLE_SPEEDUP_SPEED + GetRunSpeed ();
-						float distance = DataManager.Instance.characters.Get (1007.ToString ()).par [mLevel - 1];
+						float distance = User.Instance.GetRoleLevelParam (1007);
 						float last = distance / speed;
 						
 						if (mIsInCreateBoss) {
@@ -1829,6 +1829,8 @@ public class Player : MonoBehaviour
 	public void CreatSpeedShoe ()
 	{
 		Equipment equip = AddEquipment(GameManager.Instance.mSpeedShoe);
+		if (equip == null)
+			return;
 		float restime = equip.GetRestTime();
 		
 		mDragonCount = 0;
