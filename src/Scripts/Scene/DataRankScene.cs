@@ -171,7 +171,7 @@ public class DataRankScene : MonoBehaviour
         int result = actionResult.Get<Int32>("result");
         if (result == 0)
         {
-            UIManager.Instance.mOpenFailSceneScript.ShowFailInfo(CommonType.TitleType.SYS_INFO, Localization.Get("lbl_ngui_wnyc"));
+            UIManager.Instance.mOpenFailSceneScript.ShowFailInfo(CommonType.TitleType.SYS_INFO, Localization.Get("lbl_ngui_jccg"));
         }
         else
         {
