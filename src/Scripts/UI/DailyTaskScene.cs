@@ -83,6 +83,7 @@ public class DailyTaskScene : MonoBehaviour
                 mRewardBtn[i].gameObject.GetComponent<UIButton>().normalSprite = "purchaseactivebtn1";
                 mRewardBtnLabel[i].effectColor = new Color(0.5921569f, 0.24705882f, 0.023529412f);
                 mRewardedLabel[i].SetActive(false);
+                mRewardBtn[i].gameObject.SetActive(true);
                 UIEventListener.Get(mRewardBtn[i].gameObject).onClick = ReceiveReward;
             }
             else if (dailyTask[i].state == CommonType.TaskState.UnFinished)
@@ -91,6 +92,8 @@ public class DailyTaskScene : MonoBehaviour
                 mRewardBtn[i].gameObject.GetComponent<UIButton>().normalSprite = "trophy_btn2";
                 mRewardBtnLabel[i].effectColor = new Color(0f, 0f, 0f);
                 mRewardedLabel[i].SetActive(false);
+                mRewardBtn[i].gameObject.SetActive(true);
+                UIEventListener.Get(mRewardBtn[i].gameObject).onClick = null;
             }
             else
             {
