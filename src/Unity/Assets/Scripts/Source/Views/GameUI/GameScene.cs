@@ -630,7 +630,7 @@ public class GameScene : MonoBehaviour
         mBossAppearPos = mBossAppear.transform.localPosition;
         mBossPos = mBoss.transform.localPosition;
         mBossSpeakPos = mBossSpeak.transform.localPosition;
-        mBossBoxPos = mBossBox.transform.position;
+        mBossBoxPos = mBossBox.transform.localPosition;
 
 
         mTaskProgressBar = wlUtil.Find(gameObject, "progressbg");
