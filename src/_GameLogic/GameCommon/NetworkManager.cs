@@ -12,7 +12,7 @@ public class NetworkManager : MonoBehaviour
     public delegate void OnCampaignInfo(bool result, CampaignInfo info);
 
 
-    private static readonly string[] NETWORK_SETTING = new WWW(Application.streamingAssetsPath + "/android/network.txt").text.Split('\n');  // 服务器地址设置 (network.txt)
+    private static readonly string[] NETWORK_SETTING = LoadNetworkSetting();  // 服务器地址设置 (network.txt)
     private static readonly string URL_BASE    = GetSetting("URL_BASE");  // 排行榜的服务器地址
     private static readonly string URL_SOCKET = GetSetting("URL_SOCKET");       // socket的地址
     public  static readonly string URL_CAMPAIGNINFO = URL_BASE + "campaign_info.php";
@@ -61,6 +61,19 @@ public class NetworkManager : MonoBehaviour
             }
             return mInstance;
         }
+    }
+
+    // 读取 network.txt，等待读取完成
+    private static string[] LoadNetworkSetting()
+    {
+        string path = Application.streamingAssetsPath;
+        if (!path.Contains("://"))
+        {
+            path = "file://" + path;
+        }
+        WWW www = new WWW(path + "/android/network.txt");
+        while (!www.isDone) { }
+        return www.text.Split('\n');
     }
 
     // network.txt 中 "key=value" 一行的值
