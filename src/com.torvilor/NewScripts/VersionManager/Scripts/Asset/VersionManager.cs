@@ -804,6 +804,26 @@ public class VersionManager : MonoBehaviour
                     if (w.error != null && w.error != string.Empty)
                     {
                         Debug.LogError(w.error);
+                        if (mLoad.ContainsKey(findName))
+                        {
+                            List<LoadInfo> failed = mLoad[findName];
+                            mLoad.Remove(findName);
+                            for (int i = 0; i < failed.Count; i++)
+                            {
+                                failed[i].Func(null, failed[i].Param);
+                            }
+                        }
+                        if (mLoadAllAsset.ContainsKey(findName))
+                        {
+                            List<LoadAllInfo> failedAll = mLoadAllAsset[findName];
+                            mLoadAllAsset.Remove(findName);
+                            for (int i = 0; i < failedAll.Count; i++)
+                            {
+                                failedAll[i].Func(null, 0, 0);
+                            }
+                        }
+                        mExistAssetName.Remove(findName);
+                        yield break;
                     }
                     byte[] by = Decode(ENCODE_NUM, w.bytes);
                     AssetBundleCreateRequest acr = AssetBundle.CreateFromMemory(by);
@@ -819,7 +839,7 @@ public class VersionManager : MonoBehaviour
                     {
                         mAssetBundle.Add(findName, bundle);
                     }
-                    if (mLoad.Count > 0&&!isAll)
+                    if (mLoad.ContainsKey(findName))
                     {
                         for (int i = 0; i < mLoad[findName].Count; i++)
                         {
