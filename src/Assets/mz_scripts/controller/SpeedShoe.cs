@@ -40,7 +40,7 @@ public class SpeedShoe : Equipment {
     public override void Init()
     {
         mEquipId = 3018;
-        StartCoroutine(_Drive());
+        StartCoroutine("_Drive");
     }
 
 	public override void _Init()
