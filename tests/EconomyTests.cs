@@ -64,7 +64,7 @@ public class EconomyTests
 		Confirm(phone);
 	}
 
-	// Job 14/17: a diamond purchase goes through the device's pay dialog; unpaid adds nothing, paid adds the diamonds
+	// A diamond purchase goes through the device's pay dialog; unpaid adds nothing, paid adds the diamonds
 	// (double on the first purchase, whose slot then goes), records the payment on the server and counts toward the
 	// recharge rewards.
 	[Fact]
@@ -106,7 +106,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 14: coins for diamonds (the first such purchase is the sale slot), or through the pay dialog.
+	// Coins for diamonds (the first such purchase is the sale slot), or through the pay dialog.
 	[Fact]
 	public void BuyCoinsWithDiamondsOrPayment()
 	{
@@ -138,7 +138,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 13: a full bar cannot be filled; once a run has spent energy, diamonds fill it after the question.
+	// A full bar cannot be filled; once a run has spent energy, diamonds fill it after the question.
 	[Fact]
 	public void FillEnergyWithDiamonds()
 	{
@@ -162,7 +162,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 13: with no energy left, a treasure hunt asks to fill the bar through the pay dialog, which fails unpaid;
+	// With no energy left, a treasure hunt asks to fill the bar through the pay dialog, which fails unpaid;
 	// one point comes back every 5 minutes of the device's clock, up to 5, and the countdown goes when the bar is full.
 	[Fact]
 	public void EnergyRegeneratesAndAnUnpaidFillFails()
@@ -197,7 +197,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 5: browsing shows the next role, locked, with its price; short of coins, unlocking it goes through the pay
+	// Browsing shows the next role, locked, with its price; short of coins, unlocking it goes through the pay
 	// dialog (unpaid: still locked; paid: unlocked at level 1, the coins kept).
 	[Fact]
 	public void BrowseAndUnlockARole()
@@ -235,7 +235,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 5: a role sold for coins takes them; one unlocked by fragments says so when they are missing, and takes them.
+	// A role sold for coins takes them; one unlocked by fragments says so when they are missing, and takes them.
 	[Fact]
 	public void UnlockRolesWithCoinsOrFragments()
 	{
@@ -265,7 +265,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 6: a level costs coins (short: the pay dialog sells 38000 and keeps the rest); a skill level costs gems;
+	// A level costs coins (short: the pay dialog sells 38000 and keeps the rest); a skill level costs gems;
 	// the one-click button buys every level.
 	[Fact]
 	public void LevelUpRoleAndSkill()
@@ -306,7 +306,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 15: items are bought with coins, levelled up, or unlocked; short of money, or at 99, they say so; those not for
+	// Items are bought with coins, levelled up, or unlocked; short of money, or at 99, they say so; those not for
 	// sale have no buy button.
 	[Fact]
 	public void BuyUnlockAndLevelUpItems()
@@ -357,7 +357,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 16: VIP1 with diamonds and VIP3 through the pay dialog: the server is asked first (20012), told the order
+	// VIP1 with diamonds and VIP3 through the pay dialog: the server is asked first (20012), told the order
 	// (20013) and keeps the level; the bought levels and those below show as bought.
 	[Fact]
 	public void BuyVipWithDiamondsAndWithPayment()
@@ -409,7 +409,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 16: an unpaid VIP order leaves the level as it was, on the device and on the server; a level the server
+	// An unpaid VIP order leaves the level as it was, on the device and on the server; a level the server
 	// already holds (bought on another device) is not sold again.
 	[Fact]
 	public void VipIsNotGrantedUnpaidNorSoldTwice()
@@ -455,7 +455,7 @@ public class EconomyTests
 		Game.Wait(phone, () => Phone.Find(Popup) == null);
 	}
 
-	// Job 21: a free draw (from the daily tasks) spins for nothing; then the wheel costs 40 diamonds, and short of them
+	// A free draw (from the daily tasks) spins for nothing; then the wheel costs 40 diamonds, and short of them
 	// it sells 60 first (unpaid: no spin); it stops on a prize that the pop-up names and the player gets.
 	[Fact]
 	public void SpinTheLuckyWheel()
@@ -490,7 +490,7 @@ public class EconomyTests
 		finally { phone.Quit(); }
 	}
 
-	// Job 26: a reward not reached sends the player to the shop; after 6 yuan of payments the first is taken once.
+	// A reward not reached sends the player to the shop; after 6 yuan of payments the first is taken once.
 	[Fact]
 	public void TakeARechargeReward()
 	{

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Settings, help, gift codes, customer service, ads, quitting, saving (jobs 27-33).
+// Settings, help, gift codes, customer service, ads, quitting, saving.
 public class SettingsTests
 {
 	const string Other = "mainmenu/menus/menuother/";

@@ -1,4 +1,4 @@
-// The social jobs: register / log in (3), daily sign-in (18), leaderboard (23), friends and mail (24), campaign (25).
+// The social jobs: register / log in, daily sign-in, leaderboard, friends and mail, campaign.
 using System;
 using System.IO;
 using System.Text;
