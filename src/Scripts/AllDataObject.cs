@@ -279,8 +279,7 @@ public class DataMapGroup : wlDataObject
 
     public override string ToString()
     {
-        string str = string.Empty;
-        return str;
+        return string.Empty;
     }
 
     public SubGroup Get(string id, int score)
@@ -509,8 +508,7 @@ public class DataMapStartSequence : wlDataObject
 
     public override string ToString()
     {
-        string str = string.Empty;
-        return str;
+        return string.Empty;
     }
 
     public SubSequence Get(string id, int score)

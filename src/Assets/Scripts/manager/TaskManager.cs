@@ -310,9 +310,7 @@ public class TaskManager : UnityEngine.MonoBehaviour
                         state = CommonType.TaskState.Finished;
                     }
                     
-                                        float paramter1 = float.Parse(parameter.ToString());
-				                        float target1 = float.Parse(target.ToString());	
-                                        progress =   (paramter1 / target1).ToString("0%");
+                                        progress = (parameter / target).ToString("0%");
                     break;
                 }
                 case CommonType.TaskSubType.CollectInOneGame:
