@@ -283,7 +283,7 @@ public class FriendMainScene : MonoBehaviour
 
     private void AppFriend(GameObject btn)
     {
-        mGo = ((GameObject)btn.transform.parent.gameObject).gameObject;
+        mGo = btn.transform.parent.gameObject;
         int _tmpIndex = mNearItemLists.IndexOf(mGo);
 
         DCEvent.onEvent("申请推荐好友" + mNearFredIdList[_tmpIndex]);
